@@ -1,0 +1,127 @@
+using UnityEngine;
+using TMPro;
+
+/// <summary>
+/// Cycling only changes the shown resolution; ApplyResolution must be called to switch the screen.
+/// </summary>
+public class ResolutionManager : MonoBehaviour
+{
+	public delegate void ResolutionEvent();
+	public event ResolutionEvent EventResolutionModified;
+
+	[SerializeField]
+	TextMeshProUGUI _resolutionText;
+	[SerializeField]
+	GameObject _leftArrow;
+	[SerializeField]
+	GameObject _rightArrow;
+	
+	/// <summary>
+	/// Static, so the highest listed resolution is applied once per run and not again when the menu
+	/// reloads.
+	/// </summary>
+	static bool SET_RES = false;
+
+	Resolution[] _resolutions;
+	Resolution _defaultResolution;
+	int _currentResolution = 0;
+	bool _inputAllowed;
+
+	void Awake()
+	{
+		GetResolutions();
+
+		if ( !SET_RES )
+		{
+			SET_RES = true;
+			// Uses the last entry of Screen.resolutions as the default.
+			_currentResolution = _resolutions.Length - 1;
+			_defaultResolution = Screen.resolutions[ _currentResolution ];
+			
+			ApplyResolution();
+			
+			_resolutionText.text = _defaultResolution.width + " x " + _defaultResolution.height;
+
+			SetArrows();
+		}
+	}
+
+	public void ToggleInputAllowed( bool allowed )
+	{
+		_inputAllowed = allowed;
+	}
+
+	bool ResolutionsMatch( Resolution a, Resolution b )
+	{
+		if ( a.width == b.width && a.height == b.height )
+		{
+			return true;
+		}
+
+		return false;
+	}
+
+	void GetResolutions()
+	{
+		_resolutions = Screen.resolutions;
+	}
+
+	void SetArrows()
+	{
+		_leftArrow.SetActive( _currentResolution > 0 );
+		_rightArrow.SetActive( _currentResolution < _resolutions.Length - 1 );
+	}
+
+	public void PressedLeft()
+	{
+		CycleResolution( true );
+	}
+
+	public void PressedRight()
+	{
+		CycleResolution( false );
+	}
+
+	public void CycleResolution( bool left )
+	{
+		if ( !_inputAllowed )
+		{
+			return;
+		}
+
+		int nextResolution = _currentResolution + ( left ? -1 : 1 );
+		// Stops at either end instead of wrapping around.
+		if ( nextResolution < 0 || nextResolution > _resolutions.Length - 1 )
+		{
+			return;
+		}
+
+		_currentResolution = nextResolution;
+		Resolution newResolution = _resolutions[ _currentResolution ];
+		_resolutionText.text = newResolution.width + " x " + newResolution.height;
+
+		SetArrows();
+
+		if ( EventResolutionModified != null )
+		{
+			EventResolutionModified();
+		}
+	}
+
+	public void ApplyResolution()
+	{
+		// Guards against an empty list or a stale index.
+		if ( _resolutions.Length > 0 && _resolutions.Length > _currentResolution )
+		{
+			Resolution newResolution = _resolutions[ _currentResolution ];
+			Screen.SetResolution( newResolution.width, newResolution.height, Screen.fullScreen );
+		}
+	}
+
+	public void ResetToDefaults()
+	{
+		// _defaultResolution is set only by the instance whose Awake ran first, so other instances
+		// hold a zero-size value here.
+		Screen.SetResolution( _defaultResolution.width, _defaultResolution.height, Screen.fullScreen );
+	}
+}
