@@ -81,7 +81,7 @@ public class ConversationManager : MonoBehaviour
     {
         Debug.Log("starting " + sectionKey + " conversation");
             
-        if(sectionKey == ConversationKey.NONE)
+        if(sectionKey == ConversationKey.None)
         {
             return;
         }
@@ -167,7 +167,7 @@ public class ConversationManager : MonoBehaviour
 
         // A choice that links to another section ends this one here. No deer line is looked up and
         // no save tag is checked.
-        if(dialogueVO.ConversationLink != ConversationKey.NONE)
+        if(dialogueVO.ConversationLink != ConversationKey.None)
         {
             if(EventConversationBroken != null)
             {

@@ -60,6 +60,8 @@ public enum ConversationKey
 	ItMoved,
 	IsThatIt,
 	Misc,
+	NotFoundOne,
+	NotFoundTwo,
 }
 
 public enum DeerAnimationState

@@ -514,7 +514,7 @@ public class PauseMenu : MonoBehaviour
 			return;
 		}
 
-		Cursor.visible = false;
+		UnityEngine.Cursor.visible = false;
 
 		GameEngine.Paused = true;
 

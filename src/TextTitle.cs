@@ -88,6 +88,12 @@ public class TextTitle : MonoBehaviour {
       StartCoroutine(Complete());
    }
 
+   public void Begin() {
+      _skipState = SkipState.Skippable;
+      PlayIntroMusic();
+      FadeNextPage(false, true);
+   }
+
    public void SetSkyNormal() {
       _sky.FadeToColor(0.1f);
    }
