@@ -29,15 +29,16 @@ public static partial class Scene
 		managers.AddComponent<MoodManager>();
 		managers.AddComponent<PersistentData>();
 		managers.AddComponent<SteamAchievements>();
+		managers.AddComponent<Highlight>().gameObject.AddComponent<AudioSource>();
 
-		BuildTitle();
-		BuildPause();
-		BuildStory();
-		BuildWorld();
+		BuildCamera();
+		Transform canvas = BuildTitle();
+		BuildPause(canvas);
+		BuildStory(canvas);
+		BuildWorld(canvas);
 		BuildSound();
 
-		if (Kiosk) { Set(Add<KioskMode>("Kiosk"), "_kioskText", Txt("KioskText", null, "", false)); }
-		if (Trailer) { Add<Trailer>("Trailer"); }
+		if (Kiosk) { Set(Add<KioskMode>("Kiosk"), "_kioskText", Txt("KioskText", canvas, "", false)); }
 
 		// Mixer assets are not components: every unset one points into the master mixer.
 		foreach (MonoBehaviour mb in Engine.Objects.SelectMany(o => o.GetComponents<MonoBehaviour>()))

@@ -8,7 +8,7 @@ public static partial class Scene
 	private static readonly Color Highlighted = new Color(1f, 0.8f, 0.2f, 1f);
 	private static GameObject _popupPrefab;
 
-	private static void BuildTitle()
+	private static Transform BuildTitle()
 	{
 		GameObject canvas = Obj("Canvas");
 		canvas.AddComponent<Canvas>();
@@ -16,22 +16,18 @@ public static partial class Scene
 		SkyStart sky = Obj("Sky").AddComponent<SkyStart>();
 		sky.gameObject.AddComponent<MeshRenderer>();
 		sky.StartColour = new Color(0.6f, 0.8f, 1f, 1f);
-		Animator camera = Add<Animator>("CameraRig");
-		camera.AddState("Sky");
-		camera.AddState("Down");
-		camera.AddTransition("Sky", "Down", "DownFromSky");
 
 		if (Demo)
 		{
 			DemoIntro demo = Add<DemoIntro>("DemoIntro", canvas.transform);
 			Set(demo, "_sky", sky);
-			Set(demo, "_camera", camera);
+			Set(demo, "_camera", _camera);
 		}
 		else
 		{
 			TextTitle title = Add<TextTitle>("TextTitle", canvas.transform);
 			Set(title, "_sky", sky);
-			Set(title, "_camera", camera);
+			Set(title, "_camera", _camera);
 			Set(title, "_skipText", Txt("SkipText", title.transform, "", false));
 			string[][] pages = {
 				new[] { "A car on a cliff road,", "stopped at first light." },
@@ -78,12 +74,12 @@ public static partial class Scene
 		}
 
 		Add<SaveIcon>("SaveIcon", canvas.transform).gameObject.AddComponent<Image>().color = new Color(1f, 1f, 1f, 0f);
+		return canvas.transform;
 	}
 
 	private static GameObject PopupTemplate(Transform parent)
 	{
-		Popup popup = Group("Popup", parent, 0f).gameObject.AddComponent<Popup>();
-		popup.gameObject.SetActive(false);
+		Popup popup = Group("Popup", Obj("PopupTemplate", parent, false).transform, 0f).gameObject.AddComponent<Popup>();
 		Set(popup, "_titleText", Tmp("Title", popup.transform, ""));
 		Set(popup, "_messageText", Tmp("Message", popup.transform, ""));
 		Set(popup, "_noText", Tmp("No", popup.transform, "NO"));

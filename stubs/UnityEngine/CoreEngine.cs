@@ -43,12 +43,12 @@ namespace UnityEngine
 			Loading = true;
 			try { _scenes[index](); }
 			finally { Loading = false; }
-			GameObject[] loaded = _objects.ToArray();
-			foreach (GameObject go in loaded)
+			// Objects made while filling are filled in their turn, and all of them wake.
+			for (int i = 0; i < _objects.Count; i++)
 			{
-				foreach (Component c in go._components.ToArray()) { FillSerializedFields(c); }
+				foreach (Component c in _objects[i]._components.ToArray()) { FillSerializedFields(c); }
 			}
-			foreach (GameObject go in loaded)
+			foreach (GameObject go in _objects.ToArray())
 			{
 				foreach (Component c in go._components.ToArray()) { Refresh(c); }
 			}
@@ -233,7 +233,7 @@ namespace UnityEngine
 		/// What the scene leaves unset is filled as the engine's serializer would leave it: arrays,
 		/// lists and strings empty, serializable classes made; a reference to one of the game's own
 		/// components with the scene's object of that type (made when there is none), a reference to
-		/// a built-in component or a GameObject with a new child of its own.
+		/// a built-in component, a Transform or a GameObject with a new child of its own.
 		/// </summary>
 		private static void FillSerializedFields(Component c)
 		{
@@ -247,6 +247,7 @@ namespace UnityEngine
 				else if (ft.IsArray) { value = Array.CreateInstance(ft.GetElementType(), 0); }
 				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { value = Activator.CreateInstance(ft); }
 				else if (ft == typeof(GameObject)) { value = Child(c, f.Name); }
+				else if (ft == typeof(Transform) || ft == typeof(RectTransform)) { value = Child(c, f.Name).transform; }
 				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
 				{
 					bool gameType = ft.Assembly != typeof(Engine).Assembly;

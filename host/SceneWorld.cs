@@ -1,0 +1,247 @@
+// Scene 0: the world around the car: day to night and its listeners, the effects the dialogue and
+// the director cue, the animals, the cliff and the cutscenes. Art is absent: renderers and
+// particles carry no meshes or sprites, only the values the code reads and writes.
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandardAssets.CinematicEffects;
+using UnityStandardAssets.ImageEffects;
+
+public static partial class Scene
+{
+	private static Animator _camera;
+
+	private static void BuildWorld(Transform canvas)
+	{
+		DayToNight dayToNight = Add<DayToNight>("DayToNight");
+		dayToNight.SunLight = Obj("Sun");
+		Light sun = dayToNight.SunLight.AddComponent<Light>();
+		sun.intensity = 1.2f;
+		sun.shadowStrength = 0.8f;
+		dayToNight.BloomEffects = new[] { _camera.GetComponent<Bloom>() };
+		dayToNight.CameraVignettes = new[] { _camera.GetComponent<VignetteAndChromaticAberration>() };
+		dayToNight.StarParticles = Add<ParticleSystem>("StarParticles");
+		dayToNight._skyGradient = Add<GradientThreeWay>("SkyGradient");
+		dayToNight.FadeTime = 120f;
+		dayToNight.NightFadeTime = 60f;
+		dayToNight.SunriseTime = 30f;
+		dayToNight.NightLength = 60f;
+		dayToNight.SunsetLightRotation = new Vector3(10f, 200f, 0f);
+		dayToNight.SunsetLightIntensity = 0.6f;
+		dayToNight.SunsetShadowStrength = 0.5f;
+		dayToNight.SunsetVignette = 0.3f;
+		dayToNight.NightLightRotation = new Vector3(-10f, 220f, 0f);
+		dayToNight.NightLightIntensity = 0.2f;
+		dayToNight.NightShadowStrength = 0.1f;
+		dayToNight.NightVignette = 0.4f;
+		dayToNight.SunsetBloomIntensity = 1f;
+		dayToNight.NightBloomIntensity = 0.5f;
+
+		// Listeners that follow the time of day.
+		Add<SettingSun>("SettingSun").gameObject.AddComponent<MeshRenderer>();
+		Add<RisingMoon>("RisingMoon").gameObject.AddComponent<MeshRenderer>();
+		TintColorOverTime sea = Add<TintColorOverTime>("SeaTint");
+		sea.gameObject.AddComponent<MeshRenderer>();
+		Add<TintImageOverTime>("SkyTint", canvas).gameObject.AddComponent<Image>();
+
+		Add<Weather>("Weather");
+		Radio radio = Add<Radio>("Radio");
+		radio.gameObject.AddComponent<AudioSource>();
+		radio.Stations = new[] { Clip("Audio/Misc/radio1"), Clip("Audio/Misc/radio2") };
+		radio.Statics = new[] { Clip("Audio/Misc/static") };
+		GameObject flocks = Obj("Flocks");
+		FlockManager flockManager = flocks.AddComponent<FlockManager>();
+		Set(flockManager, "_butterflies", Obj("Butterflies", flocks.transform));
+		Set(flockManager, "_fireflies", Obj("Fireflies", flocks.transform, false));
+
+		EffectsManager effects = Add<EffectsManager>("EffectsManager");
+		Set(effects, "_car", _car.GetComponentsInChildren<Animator>()[0]);
+		Set(effects, "_carHolder", _car.transform);
+		Set(effects, "_stagObject", _stag);
+		Set(effects, "_mainCameraAnimator", _camera);
+		Set(effects, "_starsMat", new Material());
+		Set(effects, "_sunCircle", Obj("SunCircle").transform);
+		Set(effects, "_carDialogueCanvas", canvas);
+		Set(effects, "_nonCarScene", Obj("NonCarScene").transform);
+		Set(effects, "_dusties", Obj("Dusties").transform);
+		Set(effects, "_letterParent", UnityEngine.Object.FindObjectOfType<AnimateDialogue>().LetterParent);
+		Set(effects, "_squintBars", Bars());
+		WhiteFlash flash = Add<WhiteFlash>("WhiteFlash", canvas);
+		flash.gameObject.AddComponent<Image>();
+		Set(effects, "_whiteFlash", flash);
+		Set(effects, "_shootingStar", Add<ShootingStar>("ShootingStar"));
+		Set(effects, "_rain", Effect<ParticleTrigger>("Rain"));
+		Set(effects, "_stars", new[] { Effect<ParticleTrigger>("Stars") });
+		Set(effects, "_fallingLeaves", Effect<ParticleHolder>("FallingLeaves"));
+		Set(effects, "_smoke", Effect<SmokeTwist>("Smoke"));
+		Set(effects, "_lightning", Add<Lightning>("Lightning"));
+		Set(effects, "_nightClouds", Clouds<NightClouds>("NightClouds"));
+		Set(effects, "_dayClouds", Clouds<FadeableClouds>("DayClouds"));
+		Set(effects, "_puddles", Clouds<Puddles>("Puddles"));
+		Set(effects, "_flock", Add<FlockController>("Birds"));
+		foreach (string name in new[] { "acrobat", "pelican", "enid", "avery", "worm" })
+		{
+			Set(effects, "_" + name + "Constellation", Clouds<Constellation>(name + "Constellation"));
+		}
+		Animator star = Add<Animator>("SingleStar");
+		star.AddState("Hidden");
+		star.AddState("Shown");
+		star.AddTransition("Hidden", "Shown", "Appear");
+		Set(effects, "_singleStarAnimator", star);
+
+		Sparrows sparrows = Add<Sparrows>("Sparrows");
+		Set(sparrows, "_pathAnimations", new[] { AnimationWith(Obj("SparrowPath", sparrows.transform), "Path", 4f) });
+		Set(effects, "_sparrows", sparrows);
+
+		Squirrel squirrel = Add<Squirrel>("Squirrel", Obj("Tree").transform);
+		SquirrelStates(squirrel.gameObject.AddComponent<Animator>());
+		Set(effects, "_squirrel", squirrel);
+
+		Tortoise tortoise = Add<Tortoise>("Tortoise");
+		tortoise.ParentJoint = Obj("Joint", tortoise.transform).transform;
+		Animator tortoiseAnimator = tortoise.gameObject.AddComponent<Animator>();
+		tortoiseAnimator.AddState("Hidden");
+		tortoiseAnimator.AddState("Walking");
+		tortoiseAnimator.AddState("Leaving");
+		tortoiseAnimator.AddTransition("Hidden", "Walking", "Advance");
+		tortoiseAnimator.AddBoolTransition(null, "Leaving", "Leave", true);
+		Set(effects, "_tortoise", tortoiseAnimator);
+		Animator frog = Add<Animator>("Frog");
+		frog.AddState("Sitting");
+		frog.AddState("Hopping", 1f, new FrogOntoTurtBehaviour());
+		frog.AddState("OnTortoise");
+		frog.AddTransition("Sitting", "Hopping", "Advance");
+		frog.AddExitTransition("Hopping", "OnTortoise");
+		Set(effects, "_frog", frog);
+
+		GameObject owlPath = Obj("OwlPath");
+		owlPath.AddComponent<Animation>();
+		AnimationWith(owlPath, "ParentSwoopFromBehind", 4f);
+		AnimationWith(owlPath, "ParentSwoopFromLeft", 4f);
+		Owl owl = Add<Owl>("Owl", owlPath.transform);
+		Animator owlAnimator = owl.gameObject.AddComponent<Animator>();
+		owlAnimator.AddState("Flying");
+		owlAnimator.AddState("OnCar");
+		owlAnimator.AddTransition(null, "OnCar", "LandOnCar");
+		owlAnimator.AddTransition("OnCar", "Flying", "FlyOffCar");
+		Set(effects, "_owl", owl);
+
+		Badger badger = Add<Badger>("Badger");
+		Animator badgerAnimator = badger.gameObject.AddComponent<Animator>();
+		badgerAnimator.AddState("Idle");
+		badger.gameObject.AddComponent<NavMeshAgent>();
+		Set(badger, "_destinations", new[] { new Vector3(5f, 0f, 0f), new Vector3(-5f, 0f, 2f) });
+		Set(badger, "_carDestination", new Vector3(1f, 0f, 1f));
+		Set(badger, "_endDestination", new Vector3(20f, 0f, 0f));
+		Set(effects, "_badger", badger);
+
+		Animator cliff = Add<Animator>("CliffFragment");
+		cliff.AddState("Whole");
+		string[] stages = { "Crack", "DipStart", "BreakAway", "FallOff" };
+		string previous = "Whole";
+		for (int i = 0; i < stages.Length; i++)
+		{
+			CliffBehaviour behaviour = new CliffBehaviour();
+			Set(behaviour, "_cliffState", System.Enum.ToObject(typeof(CliffBehaviour).GetField("_cliffState", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).FieldType, i));
+			cliff.AddState(stages[i], 0f, behaviour);
+			cliff.AddTransition(previous, stages[i], "Advance");
+			previous = stages[i];
+		}
+		Set(effects, "_cliffFragmentAnimator", cliff);
+
+		// Cutscenes.
+		Add<CutsceneManager>("CutsceneManager");
+		FrontWideShotMove wide = Add<FrontWideShotMove>("FrontWideShotMove");
+		Set(wide, "_componentsToPlay", new[] { AnimationWith(Obj("WideCamera", wide.transform), "WideShot", 60f) });
+		TopDownMove topDown = Add<TopDownMove>("TopDownMove");
+		Set(topDown, "_componentsToPlay", new[] { AnimationWith(Obj("TopDownCamera", topDown.transform), "TopDown", 20f) });
+		Set(topDown, "_sea", Obj("Sea").transform);
+		Set(topDown, "_waves", new[] { Add<Wave>("Wave", topDown.transform) });
+
+		if (Trailer)
+		{
+			Trailer trailer = Add<Trailer>("Trailer");
+			Set(trailer, "_camera", _camera);
+			Set(trailer, "_stars", Obj("TrailerStars", null, false));
+		}
+	}
+
+	/// <summary>The main camera: its animator (the intro's descent, the trailer, the camera cues) and image effects.</summary>
+	private static void BuildCamera()
+	{
+		GameObject cameraObject = Obj("MainCamera");
+		cameraObject.AddComponent<Camera>();
+		Bloom bloom = cameraObject.AddComponent<Bloom>();
+		bloom.settings.intensity = 0.8f;
+		bloom.settings.threshold = 0.9f;
+		bloom.settings.radius = 2f;
+		VignetteAndChromaticAberration vignette = cameraObject.AddComponent<VignetteAndChromaticAberration>();
+		vignette.intensity = 0.2f;
+
+		_camera = cameraObject.AddComponent<Animator>();
+		_camera.AddState("Sky");
+		_camera.AddState("Down");
+		_camera.AddTransition("Sky", "Down", "DownFromSky");
+		_camera.AddTransition(null, "Trailer", "Start");
+		_camera.AddState("Trailer");
+		_camera.AddTransition(null, "FlatTrackOut", "FlatTrackOut");
+		_camera.AddState("FlatTrackOut");
+
+	}
+
+	private static T Effect<T>(string name) where T : Component
+	{
+		T effect = Add<T>(name);
+		Add<ParticleSystem>("Particles", effect.transform);
+		return effect;
+	}
+
+	private static T Clouds<T>(string name) where T : Component
+	{
+		T clouds = Add<T>(name);
+		for (int i = 0; i < 3; i++) { Add<SpriteRenderer>(name + i, clouds.transform); }
+		return clouds;
+	}
+
+	private static Animation AnimationWith(GameObject go, string clip, float length)
+	{
+		Animation animation = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
+		AnimationClip c = new AnimationClip(clip, length);
+		animation.AddClip(c, clip);
+		if (animation.clip == null) { animation.clip = c; }
+		return animation;
+	}
+
+	private static Animation Bars()
+	{
+		GameObject bars = Obj("SquintBars");
+		foreach (string clip in new[] { "NarrowedBars", "UnnarrowedBars", "CloseIntroBars", "OpenIntroBars", "FullyCloseBars", "FullyOpenBars" })
+		{
+			AnimationWith(bars, clip, 2f);
+		}
+		return bars.GetComponent<Animation>();
+	}
+
+	private static AudioClip Clip(string path)
+	{
+		return Resources.Load<AudioClip>(path);
+	}
+
+	/// <summary>The squirrel's run down the tree, its look around (re-entered until it runs back up) and its leave.</summary>
+	private static void SquirrelStates(Animator squirrel)
+	{
+		squirrel.AddState("InTree");
+		squirrel.AddState("RunIn", 1.5f, new SquirrelRunInBehaviour());
+		squirrel.AddState("LookingAround", 2f, new SquirrelLookingAroundBehaviour());
+		squirrel.AddState("RunUpTree", 1.5f);
+		squirrel.AddState("OnCar", 0f, new ParentToCar());
+		squirrel.AddState("OffCar", 1f, new Unparent());
+		squirrel.AddTransition("InTree", "RunIn", "JumpOffTree");
+		squirrel.AddExitTransition("RunIn", "LookingAround");
+		squirrel.AddTransition("LookingAround", "RunUpTree", "RunUpTree");
+		squirrel.AddExitTransition("LookingAround", "LookingAround");
+		squirrel.AddExitTransition("RunUpTree", "InTree");
+		squirrel.AddTransition(null, "OnCar", "Tilt");
+		squirrel.AddTransition("OnCar", "OffCar", "RunAway");
+		squirrel.AddExitTransition("OffCar", "InTree");
+	}
+}
