@@ -14,6 +14,7 @@ public static class Host
 	/// <summary>Reads the switches, registers scene 0 and loads it.</summary>
 	public static void Start(string[] args)
 	{
+		Scene.Kiosk = Scene.Trailer = Scene.Demo = false;
 		for (int i = 0; i < args.Length; i++)
 		{
 			switch (args[i])

@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// One run of the game as the host starts it, with its own data folder and the log captured.
+/// </summary>
+public sealed class GameRun : IDisposable
+{
+	private readonly StringWriter _log = new StringWriter();
+	private readonly TextWriter _console = Console.Out;
+	public readonly string DataDir;
+
+	public GameRun(string dataDir = null, params string[] switches)
+	{
+		DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Console.SetOut(_log);
+		UnityEngine.Random.InitState(1);
+		Host.Start(new[] { "--data", DataDir }.Concat(switches).ToArray());
+	}
+
+	public string Log { get { return _log.ToString(); } }
+
+	public GameRun Do(params string[] commands)
+	{
+		foreach (string command in commands) { Host.Execute(command); }
+		return this;
+	}
+
+	public List<string> Screen() { return Host.ScreenTexts(); }
+
+	public bool Shows(string text) { return Screen().Any(line => line.StartsWith(text + "  ")); }
+
+	/// <summary>The colour `screen` gives the text.</summary>
+	public string ColourOf(string text) { return Screen().First(line => line.StartsWith(text + "  ")).Split(' ').Last(); }
+
+	/// <summary>Skips the intro and waits until the start menu takes keys.</summary>
+	public GameRun ToStartMenu() { return Do("wait 1", "press Return", "press Return", "wait 8"); }
+
+	/// <summary>From the start menu, New Game (the first entry without a save) and the first deer lines.</summary>
+	public GameRun NewGame() { return ToStartMenu().Do("press Space", "wait 30"); }
+
+	public T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+	public void Dispose()
+	{
+		Console.SetOut(_console);
+	}
+}
