@@ -65,22 +65,13 @@ namespace UnityEngine
 		private Quaternion WorldRotation()
 		{
 			Quaternion r = localRotation;
-			for (Transform p = _parent; p is object; p = p._parent) { r = Multiply(p.localRotation, r); }
+			for (Transform p = _parent; p is object; p = p._parent) { r = Quaternion.Multiply(p.localRotation, r); }
 			return r;
-		}
-
-		private static Quaternion Multiply(Quaternion a, Quaternion b)
-		{
-			return new Quaternion(
-				a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
-				a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
-				a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
-				a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
 		}
 
 		private static Vector3 Rotate(Quaternion q, Vector3 v)
 		{
-			Quaternion r = Multiply(Multiply(q, new Quaternion(v.x, v.y, v.z, 0f)), new Quaternion(-q.x, -q.y, -q.z, q.w));
+			Quaternion r = Quaternion.Multiply(Quaternion.Multiply(q, new Quaternion(v.x, v.y, v.z, 0f)), new Quaternion(-q.x, -q.y, -q.z, q.w));
 			return new Vector3(r.x, r.y, r.z);
 		}
 	}
