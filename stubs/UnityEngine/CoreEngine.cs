@@ -36,10 +36,7 @@ namespace UnityEngine
 		public static void LoadScene(int index)
 		{
 			_sceneToLoad = -1;
-			foreach (GameObject go in _objects.ToArray()) { DestroyNow(go); }
-			_objects.Clear();
-			_coroutines.Clear();
-			_invokes.Clear();
+			Unload();
 			Loading = true;
 			try { _scenes[index](); }
 			finally { Loading = false; }
@@ -103,16 +100,31 @@ namespace UnityEngine
 		/// <summary>Clears the whole engine: a test's fresh start.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in _objects.ToArray()) { DestroyNow(go); }
-			_objects.Clear();
-			_coroutines.Clear();
-			_invokes.Clear();
+			Unload();
 			_toDestroy.Clear();
 			_sceneToLoad = -1;
 			QuitRequested = false;
 			Time.Reset();
 			DG.Tweening.TweenManager.Clear();
 			PlayerPrefs.Reload();
+		}
+
+		/// <summary>The scene goes as a whole: every OnDisable, then every OnDestroy, then the objects.</summary>
+		private static void Unload()
+		{
+			Component[] all = AllComponents().ToArray();
+			foreach (Component c in all.Where(c => c._live))
+			{
+				c._live = false;
+				Guard(c.EngineDisable);
+				Send(c, "OnDisable");
+			}
+			foreach (Component c in all.Where(c => c._awoken)) { Send(c, "OnDestroy"); }
+			foreach (Component c in all) { c._destroyed = true; }
+			foreach (GameObject go in _objects) { go._destroyed = true; }
+			_objects.Clear();
+			_coroutines.Clear();
+			_invokes.Clear();
 		}
 
 		// ---------------- objects ----------------
