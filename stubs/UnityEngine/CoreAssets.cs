@@ -125,6 +125,7 @@ namespace UnityEngine
 
 		public static ResourceRequest LoadAsync(string path)
 		{
+			Debug.Log("Resources.LoadAsync " + path);
 			return new ResourceRequest { asset = Load(path), isDone = true };
 		}
 
