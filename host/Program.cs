@@ -60,7 +60,7 @@ public static class Host
 		return !Engine.QuitRequested;
 	}
 
-	/// <summary>The texts now visible, each with its colour: active, not transparent, nor under a transparent CanvasGroup.</summary>
+	/// <summary>The texts now visible, each with its colour: active, not transparent, nor under a transparent CanvasGroup; and the visible sliders' values.</summary>
 	public static List<string> ScreenTexts()
 	{
 		List<string> lines = new List<string>();
@@ -71,6 +71,12 @@ public static class Host
 				string text = g is Text t ? t.text : g is TMP_Text tmp ? tmp.text : null;
 				if (string.IsNullOrWhiteSpace(text) || !g.enabled || g.color.a <= 0.01f || Hidden(go.transform)) { continue; }
 				lines.Add(text.Replace("\n", " ").Trim() + "  " + Hex(g.color));
+			}
+			// A slider shows no text: its row's name and value, e.g. "sfxVolume slider 0.70".
+			Slider s = go.GetComponent<Slider>();
+			if (s != null && s.enabled && !Hidden(go.transform))
+			{
+				lines.Add(go.transform.parent.gameObject.name + " slider " + s.value.ToString("0.00", CultureInfo.InvariantCulture));
 			}
 		}
 		return lines;

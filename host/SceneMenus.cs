@@ -49,7 +49,7 @@ public static partial class Scene
 		Set(volume, "_sfxSlider", SliderIn(settings, "_sfxVolumeTransform", 1f));
 		Set(volume, "_musicSlider", SliderIn(settings, "_musicVolumeTransform", 1f));
 		Set(textSpeed, "_slider", SliderIn(settings, "_textSpeedTransform", 1f));
-		Set(quality, "_toggle", Toggle(settings, "_qualityTransform"));
+		Set(quality, "_toggle", Toggle(settings, "_lowPowerTransform"));
 		Set(volume, "_toggle", Toggle(settings, "_muteTransform"));
 		Set(vibrations, "_toggle", Toggle(settings, "_vibrationsTransform"));
 		Set(volume, "_sfxMixer", _sfxMixer);
