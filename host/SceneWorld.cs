@@ -162,6 +162,8 @@ public static partial class Scene
 			Trailer trailer = Add<Trailer>("Trailer");
 			Set(trailer, "_camera", _camera);
 			Set(trailer, "_stars", Obj("TrailerStars", null, false));
+			// The trailer's sky runs without the story's cues: the day goes on to night by itself.
+			dayToNight.ForceCycle = true;
 		}
 	}
 
