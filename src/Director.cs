@@ -944,8 +944,7 @@ public class Director : MonoBehaviour
 
 	public bool PostCliffFlyover()
 	{
-		// The key here is "noDeer" with a capital D, while the rest of this class uses "nodeer".
-		bool nodeer = _conversationManager.ConditionalMatches("noDeer", "1");
+		bool nodeer = _conversationManager.ConditionalMatches("nodeer", "1");
 		if(StartSection == ConversationKey.Squirrel || StartSection == ConversationKey.SquirrelBadMood)
 		{
 			if(nodeer)
