@@ -43,8 +43,8 @@ public static partial class Scene
 		for (int i = 0; i < lines.Length; i++)
 		{
 			groups[i] = Group("Credits" + i, credits.transform, 0f);
-			groups[i].gameObject.SetActive(false);
-			Tmp("Text", groups[i].transform, lines[i]);
+			// Dark text on the day sky; the flat ending asks for the white style.
+			Tmp("Text", groups[i].transform, lines[i]).color = new Color(0.1f, 0.1f, 0.1f, 1f);
 		}
 		Set(credits, "_credits", groups);
 		Set(credits, "_whiteColor", Color.white);
@@ -53,6 +53,12 @@ public static partial class Scene
 		Car car = Add<Car>("Car", _car.transform);
 		Animator carAnimator = car.gameObject.AddComponent<Animator>();
 		carAnimator.AddState("Idle");
+		// The cliff's stages (CliffBehaviour) move the car with it.
+		foreach (string stage in new[] { "Crack", "Dip", "BreakAway", "FallOff" })
+		{
+			carAnimator.AddState(stage);
+			carAnimator.AddTransition(null, stage, "Car" + stage);
+		}
 		_stag = Obj("Stag");
 		Animator stag = _stag.AddComponent<Animator>();
 		Set(_stag.AddComponent<AnimationManager>(), "_stag", stag);
