@@ -17,6 +17,8 @@ public sealed class GameRun : IDisposable
 	{
 		DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Console.SetOut(_log);
+		// A run starts as a new process would: the game's static pause flag cleared, the random seeded.
+		GameEngine.Paused = false;
 		UnityEngine.Random.InitState(1);
 		Host.Start(new[] { "--data", DataDir }.Concat(switches).ToArray());
 	}
