@@ -13,7 +13,12 @@ namespace UnityEngine
 		private string _name;
 		internal bool _destroyed;
 
-		public string name { get { return _name ?? GetType().Name; } set { _name = value; } }
+		/// <summary>A component's name is its GameObject's, as in the engine.</summary>
+		public string name
+		{
+			get { return this is Component c && c._gameObject != null ? c._gameObject.name : _name ?? GetType().Name; }
+			set { if (this is Component c && c._gameObject != null) { c._gameObject.name = value; } else { _name = value; } }
+		}
 
 		public static bool operator ==(Object a, Object b)
 		{
