@@ -35,15 +35,51 @@ public static partial class Scene
 		dayToNight.NightVignette = 0.4f;
 		dayToNight.SunsetBloomIntensity = 1f;
 		dayToNight.NightBloomIntensity = 0.5f;
+		dayToNight.ColourGrades = new[] { _camera.GetComponent<AmplifyColorEffect>() ?? _camera.gameObject.AddComponent<AmplifyColorEffect>() };
 
 		// Listeners that follow the time of day.
-		Add<SettingSun>("SettingSun").gameObject.AddComponent<MeshRenderer>();
-		Add<RisingMoon>("RisingMoon").gameObject.AddComponent<MeshRenderer>();
+		SettingSun settingSun = Add<SettingSun>("SettingSun");
+		settingSun.gameObject.AddComponent<MeshRenderer>();
+		settingSun.transform.localPosition = new Vector3(0f, 12f, 80f);
+		settingSun.EndPosition = new Vector3(0f, 2f, 80f);
+		settingSun.EndScale = 1.4f;
+		settingSun.StartColorTop = new Color(1f, 0.95f, 0.7f, 1f);
+		settingSun.StartColorBottom = new Color(1f, 0.85f, 0.5f, 1f);
+		settingSun.EndColourTop = new Color(1f, 0.5f, 0.2f, 1f);
+		settingSun.EndColourBottom = new Color(0.9f, 0.3f, 0.2f, 1f);
+		RisingMoon moon = Add<RisingMoon>("RisingMoon");
+		moon.gameObject.AddComponent<MeshRenderer>();
+		moon.transform.localPosition = new Vector3(20f, -10f, 80f);
+		moon.EndPosition = new Vector3(20f, 15f, 80f);
 		TintColorOverTime sea = Add<TintColorOverTime>("SeaTint");
 		sea.gameObject.AddComponent<MeshRenderer>();
-		Add<TintImageOverTime>("SkyTint", canvas).gameObject.AddComponent<Image>();
+		sea.GetComponent<MeshRenderer>().sharedMaterial = new Material();
+		sea.SunriseColor = new Color(0.6f, 0.8f, 1f, 1f);
+		sea.SunsetColor = new Color(1f, 0.6f, 0.4f, 1f);
+		sea.NightColor = new Color(0.1f, 0.15f, 0.3f, 1f);
+		TintImageOverTime sky = Add<TintImageOverTime>("SkyTint", canvas);
+		sky.gameObject.AddComponent<Image>();
+		sky.SunriseColor = new Color(0.7f, 0.85f, 1f, 1f);
+		sky.PreSunsetColor = new Color(1f, 0.8f, 0.6f, 1f);
+		sky.SunsetColor = new Color(1f, 0.5f, 0.3f, 1f);
+		sky.PreNightColor = new Color(0.4f, 0.3f, 0.5f, 1f);
+		sky.NightColor = new Color(0.05f, 0.05f, 0.2f, 1f);
+		sky.PreSunriseColor = new Color(0.5f, 0.4f, 0.6f, 1f);
+		TintGroupOverTime land = Add<TintGroupOverTime>("LandTint");
+		land._renderers = new[] { Add<MeshRenderer>("Hills", land.transform), Add<MeshRenderer>("Cliff", land.transform) };
+		foreach (MeshRenderer r in land._renderers) { r.sharedMaterial = new Material(); }
+		land.SunsetColor = new Color(0.9f, 0.6f, 0.5f, 1f);
+		land.NightColor = new Color(0.2f, 0.2f, 0.35f, 1f);
+		TriggerAnimation beam = Obj("LighthouseBeam").AddComponent<TriggerAnimation>();
+		AnimationWith(beam.gameObject, "BeamOn", 2f);
+		beam.AnimationName = "BeamOn";
+		beam.OnNight = true;
+		beam.NightDelayFraction = 0.5f;
+		Add<ParticleSystem>("SeaSparkle").gameObject.AddComponent<DayToNightParticleTrigger>();
 
-		Add<Weather>("Weather");
+		Weather weather = Add<Weather>("Weather");
+		Set(weather, "_swayingObjects", new[] { Obj("Grass", weather.transform).transform, Obj("Bush", weather.transform).transform });
+		Set(weather, "_windParticles", new[] { Add<ParticleSystem>("WindLeaves", weather.transform) });
 		Radio radio = Add<Radio>("Radio");
 		radio.gameObject.AddComponent<AudioSource>();
 		radio.Stations = new[] { Clip("Audio/Misc/radio1"), Clip("Audio/Misc/radio2") };
@@ -68,12 +104,16 @@ public static partial class Scene
 		WhiteFlash flash = Add<WhiteFlash>("WhiteFlash", canvas);
 		flash.gameObject.AddComponent<Image>();
 		Set(effects, "_whiteFlash", flash);
-		Set(effects, "_shootingStar", Add<ShootingStar>("ShootingStar"));
+		Set(effects, "_shootingStar", Effect<ShootingStar>("ShootingStar"));
 		Set(effects, "_rain", Effect<ParticleTrigger>("Rain"));
 		Set(effects, "_stars", new[] { Effect<ParticleTrigger>("Stars") });
 		Set(effects, "_fallingLeaves", Effect<ParticleHolder>("FallingLeaves"));
 		Set(effects, "_smoke", Effect<SmokeTwist>("Smoke"));
-		Set(effects, "_lightning", Add<Lightning>("Lightning"));
+		Lightning lightning = Add<Lightning>("Lightning");
+		Add<Light>("FlashNear", lightning.transform);
+		Add<Light>("FlashFar", lightning.transform);
+		Set(effects, "_lightning", lightning);
+		Set(effects, "_seaRenderer", sea.GetComponent<MeshRenderer>());
 		Set(effects, "_nightClouds", Clouds<NightClouds>("NightClouds"));
 		Set(effects, "_dayClouds", Clouds<FadeableClouds>("DayClouds"));
 		Set(effects, "_puddles", Clouds<Puddles>("Puddles"));
@@ -152,8 +192,13 @@ public static partial class Scene
 		Add<CutsceneManager>("CutsceneManager");
 		FrontWideShotMove wide = Add<FrontWideShotMove>("FrontWideShotMove");
 		Set(wide, "_componentsToPlay", new[] { AnimationWith(Obj("WideCamera", wide.transform), "WideShot", 60f) });
+		CutsceneParts(wide, "WideShot");
+		GameObject cutawayBirds = Obj("CutawayBirds", wide.transform, false);
+		Set(wide, "_birdsParent", cutawayBirds);
+		Set(wide, "_birds", new[] { AnimationWith(Obj("Gull", cutawayBirds.transform), "Glide", 10f) });
 		TopDownMove topDown = Add<TopDownMove>("TopDownMove");
 		Set(topDown, "_componentsToPlay", new[] { AnimationWith(Obj("TopDownCamera", topDown.transform), "TopDown", 20f) });
+		CutsceneParts(topDown, "TopDown");
 		Set(topDown, "_sea", Obj("Sea").transform);
 		Set(topDown, "_waves", new[] { Add<Wave>("Wave", topDown.transform) });
 
@@ -186,6 +231,14 @@ public static partial class Scene
 		_camera.AddTransition(null, "FlatTrackOut", "FlatTrackOut");
 		_camera.AddState("FlatTrackOut");
 
+	}
+
+	/// <summary>A cutscene's cameras (the main one and its own, off until it plays) and the set it toggles on.</summary>
+	private static void CutsceneParts(AbstractCutscene cutscene, string name)
+	{
+		Set(cutscene, "_mainCamera", _camera.GetComponent<Camera>());
+		Set(cutscene, "_sceneCamera", Add<Camera>(name + "Camera", cutscene.transform, false));
+		Set(cutscene, "_objectsToToggle", new[] { Obj(name + "Set", cutscene.transform, false) });
 	}
 
 	private static T Effect<T>(string name) where T : Component
