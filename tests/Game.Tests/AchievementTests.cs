@@ -8,17 +8,6 @@ public class AchievementTests
 {
 	private static Joystick Pad { get { return ReInput.players.GetPlayers(false)[0].controllers.Joysticks[0]; } }
 
-	/// <summary>A data folder holding a save at the start of the section, written with the game's own SaveData.</summary>
-	private static string SavedAt(ConversationKey section, TimeOfDay time)
-	{
-		using (GameRun first = new GameRun())
-		{
-			SaveData.SetCurrentStructure(0);
-			SaveData.Save(time, 0f, section, "Start", new Dictionary<string, string>(), 0);
-			return first.DataDir;
-		}
-	}
-
 	[Fact]
 	public void SectionsAndTheCarsNameAreSentAsAnalyticsEvents()
 	{
@@ -37,7 +26,7 @@ public class AchievementTests
 	[Fact]
 	public void EndOfWindUnlocksItsSteamAchievement()
 	{
-		using (GameRun run = new GameRun(SavedAt(ConversationKey.Wind, TimeOfDay.Sunrise)))
+		using (GameRun run = new GameRun(GameRun.SavedAt(ConversationKey.Wind, TimeOfDay.Sunrise)))
 		{
 			run.ToStartMenu().Do("press Space", "wait 35", "press Space", "wait 20");
 			Assert.DoesNotContain("Achievement Unlocked", run.Log);
@@ -51,7 +40,7 @@ public class AchievementTests
 	[Fact]
 	public void StormCuesDriveTheMotorsUnlessVibrationIsOffInSettings()
 	{
-		using (GameRun run = new GameRun(SavedAt(ConversationKey.Storm, TimeOfDay.Night)))
+		using (GameRun run = new GameRun(GameRun.SavedAt(ConversationKey.Storm, TimeOfDay.Night)))
 		{
 			run.ToStartMenu().Do("press Space", "wait 40");
 			Assert.Equal(0.3f, Pad.GetVibration(0), 2);
@@ -64,7 +53,7 @@ public class AchievementTests
 			Assert.Equal(0f, Pad.GetVibration(0));
 			Assert.Equal(0f, Pad.GetVibration(1));
 		}
-		using (GameRun run = new GameRun(SavedAt(ConversationKey.Storm, TimeOfDay.Night)))
+		using (GameRun run = new GameRun(GameRun.SavedAt(ConversationKey.Storm, TimeOfDay.Night)))
 		{
 			// OPTIONS, up from DONE to VIBRATION, switch it off, DONE; then CONTINUE.
 			run.ToStartMenu().Do("press DownArrow", "press DownArrow", "press Space", "wait 3", "press UpArrow", "press UpArrow",

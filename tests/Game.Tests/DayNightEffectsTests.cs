@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,14 +8,7 @@ public class DayNightEffectsTests
 	/// <summary>A run continued (CONTINUE, the first start-menu entry) from a save the game's SaveData.Save wrote.</summary>
 	private static GameRun Continue(TimeOfDay time, float fraction, ConversationKey section, string key = "Start")
 	{
-		string dir;
-		using (GameRun first = new GameRun())
-		{
-			SaveData.SetCurrentStructure(0);
-			SaveData.Save(time, fraction, section, key, new Dictionary<string, string>(), 0);
-			dir = first.DataDir;
-		}
-		GameRun run = new GameRun(dir);
+		GameRun run = new GameRun(GameRun.SavedAt(section, time, fraction, key));
 		run.ToStartMenu().Do("press Space", "wait 1");
 		Assert.Contains("starting " + section + " at " + key, run.Log);
 		return run;

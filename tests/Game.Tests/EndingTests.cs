@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -9,13 +8,7 @@ public class EndingTests
 	/// <summary>A save at the start of the section (the game's SaveData, as Director.Init and GameEngine write it), continued in a new run.</summary>
 	private static GameRun ContinueAt(ConversationKey section, string dataDir = null)
 	{
-		using (GameRun first = new GameRun(dataDir))
-		{
-			SaveData.SetCurrentStructure(0);
-			SaveData.Save(TimeOfDay.Night, 0f, section, "Start", new Dictionary<string, string>(), 0);
-			dataDir = first.DataDir;
-		}
-		GameRun run = new GameRun(dataDir).ToStartMenu();
+		GameRun run = new GameRun(GameRun.SavedAt(section, TimeOfDay.Night, dataDir: dataDir)).ToStartMenu();
 		Assert.Equal("CONTINUE  #FFCC33FF", run.Screen()[0]);
 		return run.Do("press Space", "wait 30");
 	}

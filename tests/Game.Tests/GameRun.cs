@@ -46,6 +46,17 @@ public sealed class GameRun : IDisposable
 
 	public T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
+	/// <summary>A data folder holding a save at the section's node, written with the game's own SaveData (structure 0).</summary>
+	public static string SavedAt(ConversationKey section, TimeOfDay time, float fraction = 0f, string key = "Start", string dataDir = null)
+	{
+		using (GameRun first = new GameRun(dataDir))
+		{
+			SaveData.SetCurrentStructure(0);
+			SaveData.Save(time, fraction, section, key, new Dictionary<string, string>(), 0);
+			return first.DataDir;
+		}
+	}
+
 	public void Dispose()
 	{
 		Console.SetOut(_console);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -55,14 +54,7 @@ public class VariantTests
 	[Fact]
 	public void DemoPlaysItsIntroThenEndsTheGameAfterTheChanceMeetingCutscene()
 	{
-		string data;
-		using (GameRun first = new GameRun())
-		{
-			first.NewGame();
-			SaveData.Save(TimeOfDay.Sunrise, 1f, ConversationKey.ChanceMeeting, "Start", new Dictionary<string, string>(), 0);
-			data = first.DataDir;
-		}
-		using (GameRun run = new GameRun(data, "--demo"))
+		using (GameRun run = new GameRun(GameRun.SavedAt(ConversationKey.ChanceMeeting, TimeOfDay.Sunrise, 1f), "--demo"))
 		{
 			run.Do("wait 2");
 			Assert.Equal("Down", CameraState(run));
