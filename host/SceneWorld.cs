@@ -181,7 +181,7 @@ public static partial class Scene
 		for (int i = 0; i < stages.Length; i++)
 		{
 			CliffBehaviour behaviour = new CliffBehaviour();
-			Set(behaviour, "_cliffState", System.Enum.ToObject(typeof(CliffBehaviour).GetField("_cliffState", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).FieldType, i));
+			Set(behaviour, "_cliffState", System.Enum.ToObject(Field(behaviour, "_cliffState").FieldType, i));
 			cliff.AddState(stages[i], 0f, behaviour);
 			cliff.AddTransition(previous, stages[i], "Advance");
 			previous = stages[i];
