@@ -993,6 +993,8 @@ public class Director : MonoBehaviour
 			case ConversationKey.ConstelZowie:
 			case ConversationKey.ConstelAvery:
 			case ConversationKey.ConstellationsSkip:
+			case ConversationKey.NotFoundOne:
+			case ConversationKey.NotFoundTwo:
 				return true;
 
 			default:

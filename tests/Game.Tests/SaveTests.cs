@@ -35,6 +35,18 @@ public class SaveTests
 	}
 
 	[Fact]
+	public void ASaveDuringTheConstellationRoundsKeepsConstellationsToResumeAtNight()
+	{
+		using (GameRun run = new GameRun(GameRun.SavedAt(ConversationKey.Constellations, TimeOfDay.Sunset, 1f)))
+		{
+			run.ToStartMenu().Do("press Space", "wait 20");
+			for (int i = 0; i < 7; i++) { run.Do("press LeftArrow", "wait 20"); }
+			Assert.Contains("starting NotFoundTwo at Start", run.Log);
+			Assert.Equal(ConversationKey.Constellations, SaveData.GetStartSection());
+		}
+	}
+
+	[Fact]
 	public void NewGameOverASaveAsksFirstNoKeepsItYesClearsOnlyTheRun()
 	{
 		using (GameRun run = new GameRun(SavedAtNamed()))
