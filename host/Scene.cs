@@ -19,7 +19,7 @@ public static partial class Scene
 	public static void Build()
 	{
 		_masterMixer = Mixer("Master", "MasterVolume", "SFXVolume", "SFXReverb", "MusicVolume");
-		_sfxMixer = Mixer("SFX", "SFXVolumeSlider");
+		_sfxMixer = Mixer("SFX", "SFXVolumeSlider", "SFXVolume", "SFXReverb");
 		_musicMixer = Mixer("Music", "MusicVolumeSlider");
 
 		GameObject managers = Obj("Managers");

@@ -82,7 +82,10 @@ public static partial class Scene
 		Popup popup = Group("Popup", Obj("PopupTemplate", parent, false).transform, 0f).gameObject.AddComponent<Popup>();
 		Set(popup, "_titleText", Tmp("Title", popup.transform, ""));
 		Set(popup, "_messageText", Tmp("Message", popup.transform, ""));
-		Set(popup, "_noText", Tmp("No", popup.transform, "NO"));
+		// NO, the popup's first choice, starts highlighted, as in the prefab.
+		TextMeshProUGUI no = Tmp("No", popup.transform, "NO");
+		no.color = Highlighted;
+		Set(popup, "_noText", no);
 		Set(popup, "_yesText", Tmp("Yes", popup.transform, "YES"));
 		Set(popup, "_highlightedColor", Highlighted);
 		return popup.gameObject;
