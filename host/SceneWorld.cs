@@ -150,6 +150,7 @@ public static partial class Scene
 		frog.AddState("Hopping", 1f, new FrogOntoTurtBehaviour());
 		frog.AddState("OnTortoise");
 		frog.AddTransition("Sitting", "Hopping", "Advance");
+		frog.AddBoolTransition("Sitting", "Hopping", "OnTortoise", true);
 		frog.AddExitTransition("Hopping", "OnTortoise");
 		Set(effects, "_frog", frog);
 
@@ -160,9 +161,16 @@ public static partial class Scene
 		Owl owl = Add<Owl>("Owl", owlPath.transform);
 		Animator owlAnimator = owl.gameObject.AddComponent<Animator>();
 		owlAnimator.AddState("Flying");
+		owlAnimator.AddState("Landing", 2f);
 		owlAnimator.AddState("OnCar");
-		owlAnimator.AddTransition(null, "OnCar", "LandOnCar");
-		owlAnimator.AddTransition("OnCar", "Flying", "FlyOffCar");
+		owlAnimator.AddState("TakeOff", 1.5f);
+		// The clips' animation events: the landing ends on the car, the take-off out of frame.
+		owlAnimator.AddEvent("Landing", "ParentToCar");
+		owlAnimator.AddEvent("TakeOff", "MoveOutOfFrame");
+		owlAnimator.AddTransition(null, "Landing", "LandOnCar");
+		owlAnimator.AddExitTransition("Landing", "OnCar");
+		owlAnimator.AddTransition("OnCar", "TakeOff", "FlyOffCar");
+		owlAnimator.AddExitTransition("TakeOff", "Flying");
 		Set(effects, "_owl", owl);
 
 		Badger badger = Add<Badger>("Badger");

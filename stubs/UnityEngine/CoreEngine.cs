@@ -373,7 +373,7 @@ namespace UnityEngine
 
 		// ---------------- messages ----------------
 
-		private static object Send(Component c, string message)
+		internal static object Send(Component c, string message)
 		{
 			MethodInfo m = Message(c.GetType(), message);
 			if (m == null) { return null; }

@@ -88,6 +88,23 @@ public class DayNightEffectsTests
 	}
 
 	[Fact]
+	public void TheOwlLandsOnTheCarByItsClipsEventAndLeavesOutOfFrame()
+	{
+		using (GameRun run = Continue(TimeOfDay.Night, 0f, ConversationKey.Owl))
+		{
+			Owl owl = run.Find<Owl>();
+			run.Do("wait 10", "press LeftArrow", "wait 10");
+			Assert.Contains("parent to car", run.Log);
+			Assert.Equal(run.Find<Car>().transform, owl.transform.parent);
+			Assert.Contains("START VIBRATE: 0.5. Timer: 2", run.Log);
+
+			run.Do("press LeftArrow", "wait 10");
+			Assert.Contains("Effect Triggered: owlHonk", run.Log);
+			Assert.False(owl.gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
 	public void CutsceneLineSwapsToItsCameraAndBackAfterItsLength()
 	{
 		using (GameRun run = Continue(TimeOfDay.Sunrise, 1f, ConversationKey.Lonely))

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Animator, StateMachineBehaviour and AnimatorStateInfo (Unity engine):
 // no poses; each animator runs a plain state machine the host defines (states with a length and
-// their StateMachineBehaviours; transitions on a trigger, a bool or the end of a state's time).
+// their StateMachineBehaviours and animation event; transitions on a trigger, a bool or the end of
+// a state's time).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -27,6 +28,7 @@ namespace UnityEngine
 			public string Name;
 			public float Length;
 			public StateMachineBehaviour[] Behaviours;
+			public string Event;     // the method called on the GameObject's scripts at the state's end
 		}
 
 		private class Transition
@@ -57,6 +59,12 @@ namespace UnityEngine
 		public void AddState(string name, float length = 0f, params StateMachineBehaviour[] behaviours)
 		{
 			_states.Add(new State { Name = name, Length = length, Behaviours = behaviours ?? new StateMachineBehaviour[0] });
+		}
+
+		// Host: an animation event, called by name when the state (which needs a length > 0) reaches its end.
+		public void AddEvent(string state, string method)
+		{
+			_states.Find(s => s.Name == state).Event = method;
 		}
 
 		// Host: from == null means from any state (checked before the current state's own).
@@ -120,6 +128,13 @@ namespace UnityEngine
 				return;
 			}
 			_stateTime += Time.deltaTime;
+			if (_current.Event != null && _current.Length > 0f && _stateTime >= _current.Length && _stateTime - Time.deltaTime < _current.Length)
+			{
+				foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
+				{
+					Engine.Send(mb, _current.Event);
+				}
+			}
 			Transition taken = Find(true) ?? Find(false);
 			if (taken == null)
 			{
