@@ -95,7 +95,7 @@ public class DayNightEffectsTests
 			Owl owl = run.Find<Owl>();
 			run.Do("wait 10", "press LeftArrow", "wait 10");
 			Assert.Contains("parent to car", run.Log);
-			Assert.Equal(run.Find<Car>().transform, owl.transform.parent);
+			Assert.Same(run.Find<Car>().transform, owl.transform.parent);
 			Assert.Contains("START VIBRATE: 0.5. Timer: 2", run.Log);
 
 			run.Do("press LeftArrow", "wait 10");
