@@ -61,6 +61,13 @@ namespace DG.Tweening
 			t.unscaled = isIndependentUpdate;
 			return t;
 		}
+
+		// The object that DOTween.Kill and DOKill find the tween by.
+		public static T SetTarget<T>(this T t, object target) where T : Tween
+		{
+			t.target = target;
+			return t;
+		}
 	}
 
 	public static class TweenExtensions
@@ -69,6 +76,17 @@ namespace DG.Tweening
 		public static T Play<T>(this T t) where T : Tween
 		{
 			return t;
+		}
+
+		// Stops the tween where it is; complete jumps it to its end first and fires OnComplete.
+		public static void Kill(this Tween t, bool complete = false)
+		{
+			if (t.killed)
+				return;
+			if (complete)
+				t.Complete();
+			else
+				t.killed = true;
 		}
 	}
 
