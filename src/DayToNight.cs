@@ -339,16 +339,16 @@ public class DayToNight : MonoBehaviour
 			float time = TimeUtils.GetTimeRemaining(FadeTime, Mathf.Clamp(startPerc / SUNRISE_CHANGE_POINT, 0f, SUNRISE_CHANGE_POINT - 0.01f), 0.35f);
 			_gradeBlend = startPerc / SUNRISE_CHANGE_POINT;
 			SetGradeTransitionValues(TimeOfDay.Sunrise);
-			DOTween.To(() => _gradeBlend, x => _gradeBlend = x, 1f, time).OnComplete(TransitionGradeToSunset);
+			DOTween.To(() => _gradeBlend, x => _gradeBlend = x, 1f, time).SetTarget(this).OnComplete(TransitionGradeToSunset);
 		}
 		else if (startPerc < PRESUNSET_CHANGE_POINT)
 		{
 			// Rescales the 0.55 to 0.79 range to 0 to 1. For example, startPerc 0.67 gives a blend
 			// of 0.5.
 			_gradeBlend = Mathf.InverseLerp(SUNRISE_CHANGE_POINT, PRESUNSET_CHANGE_POINT, startPerc);
-			float time = TimeUtils.GetTimeRemaining(FadeTime * 0.2f, Mathf.Clamp(startPerc / PRESUNSET_CHANGE_POINT, 0f, PRESUNSET_CHANGE_POINT - 0.01f), SUNRISE_CHANGE_POINT);
+			float time = TimeUtils.GetTimeRemaining(FadeTime * 0.2f, _gradeBlend, 1f);
 			SetGradeTransitionValues(TimeOfDay.PreSunset);
-			DOTween.To(() => _gradeBlend, x => _gradeBlend = x, 1f, time);
+			DOTween.To(() => _gradeBlend, x => _gradeBlend = x, 1f, time).SetTarget(this);
 		}
 		else
 		{
@@ -362,7 +362,7 @@ public class DayToNight : MonoBehaviour
 		// which grade segment is active.
 		_tempBlend = startPerc;
 		float fullTime = TimeUtils.GetTimeRemaining(FadeTime, startPerc, 1f);
-		DOTween.To(() => _tempBlend, x => _tempBlend = x, 1f, fullTime);
+		DOTween.To(() => _tempBlend, x => _tempBlend = x, 1f, fullTime).SetTarget(this);
 	}
 
 	private void TransitionGradeToSunset()
@@ -372,7 +372,7 @@ public class DayToNight : MonoBehaviour
 
 		// The second grade segment always takes 20 percent of FadeTime, starting from 0.
 		float time = FadeTime * 0.2f;
-		DOTween.To(() => _gradeBlend, x => _gradeBlend = x, 1f, time);
+		DOTween.To(() => _gradeBlend, x => _gradeBlend = x, 1f, time).SetTarget(this);
 	}
 
 	private void TransitionToNight(float startPerc = 0, bool sendEvent = true)
@@ -388,7 +388,7 @@ public class DayToNight : MonoBehaviour
 		// The grade reaches full blend after NightFadeFraction of NightFadeTime, which can be
 		// sooner than the light tweens finish.
 		float newTime = TimeUtils.GetTimeRemaining(NightFadeTime, startPerc, NightFadeFraction);
-		DOTween.To(() => _gradeBlend, x => _gradeBlend = x, 1f, newTime);
+		DOTween.To(() => _gradeBlend, x => _gradeBlend = x, 1f, newTime).SetTarget(this);
 	}
 
 	private void TransitionToSunrise(float startPerc = 0, bool sendEvent = true)
@@ -402,8 +402,8 @@ public class DayToNight : MonoBehaviour
 		SetGradeTransitionValues(TimeOfDay.Night);
 		TransitionFrom(TimeOfDay.Night, _sunriseSettings, startPerc);
 		float time = TimeUtils.GetTimeRemaining(SunriseTime, startPerc, SunriseFadeFraction);
-		_gradeBlend = 0;
-		DOTween.To(() => _gradeBlend, x => _gradeBlend = x, 1, time);
+		_gradeBlend = startPerc;
+		DOTween.To(() => _gradeBlend, x => _gradeBlend = x, 1, time).SetTarget(this);
 		// Set after TransitionFrom, which already set it, so CurrentTime stays Night until this
 		// sunrise completes.
 		CurrentTime = TimeOfDay.Night;
@@ -437,6 +437,8 @@ public class DayToNight : MonoBehaviour
 				// night.
 				if (ForceWaitAtNight)
 				{
+					// The loaded fraction was this sunset's; the sunrise after it starts at its beginning.
+					CurrentFadePercentage = 0;
 					StartCoroutine(WaitAtNight());
 				}
 				break;
@@ -546,11 +548,11 @@ public class DayToNight : MonoBehaviour
 		_sunLight.DOShadowStrength(settings.ShadowStrength, time);
 		_sunLight.DOIntensity(settings.LightIntensity, time);
 
-		DOTween.To(() => _bloomIntensity, x => _bloomIntensity = x, settings.BloomIntensity, time);
-		DOTween.To(() => _bloomThreshold, x => _bloomThreshold = x, settings.BloomThreshold, time);
-		DOTween.To(() => _bloomSampleDistance, x => _bloomSampleDistance = x, settings.BloomSample, time);
+		DOTween.To(() => _bloomIntensity, x => _bloomIntensity = x, settings.BloomIntensity, time).SetTarget(this);
+		DOTween.To(() => _bloomThreshold, x => _bloomThreshold = x, settings.BloomThreshold, time).SetTarget(this);
+		DOTween.To(() => _bloomSampleDistance, x => _bloomSampleDistance = x, settings.BloomSample, time).SetTarget(this);
 
-		DOTween.To(() => _vignette, x => _vignette = x, settings.Vignette, time);
+		DOTween.To(() => _vignette, x => _vignette = x, settings.Vignette, time).SetTarget(this);
 	}
 
 	private void KillTweens()
@@ -559,12 +561,8 @@ public class DayToNight : MonoBehaviour
 		_sunLight.DOKill();
 		_sunLight.DOKill();
 
-		DOTween.Kill(_bloomIntensity);
-		DOTween.Kill(_bloomThreshold);
-		DOTween.Kill(_bloomSampleDistance);
-
-		DOTween.Kill(_vignette);
-		DOTween.Kill(_gradeBlend);
+		// The bloom, vignette and grade tweens, which have this component as their target.
+		DOTween.Kill(this);
 	}
 
 	private void SetSavedValues(float perc, DayToNightSettings lastSettings, DayToNightSettings nextSettings)

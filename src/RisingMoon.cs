@@ -33,7 +33,7 @@ public class RisingMoon : MonoBehaviour
 
 	private void HandleNightComplete()
 	{
-		DOTween.Kill(_mat);
+		DOTween.Kill(transform);
 		transform.localPosition = _startPosition;
 	}
 

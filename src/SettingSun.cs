@@ -70,17 +70,17 @@ public class SettingSun : MonoBehaviour
 				_mesh.enabled = true;
 				_setShaderValues = true;
 				// Colour progress reaches its end at ColorFadeFraction of the fade. For example,
-				// fraction 0.5 at 40 percent progress gives a lerp of 0.2.
-				_topColour = Color.Lerp(StartColorTop, EndColourTop, percentage * ColorFadeFraction);
-				_bottomColour = Color.Lerp(StartColorBottom, EndColourBottom, percentage * ColorFadeFraction);
+				// fraction 0.5 at 40 percent progress gives a lerp of 0.8.
+				_topColour = Color.Lerp(StartColorTop, EndColourTop, percentage / ColorFadeFraction);
+				_bottomColour = Color.Lerp(StartColorBottom, EndColourBottom, percentage / ColorFadeFraction);
 				_mat.SetColor(_topID, _topColour);
 				_mat.SetColor(_bottomID, _bottomColour);
 
 				// Remaining colour time up to ColorFadeFraction. Position and scale use the full
 				// fade, computed below.
-				float time = TimeUtils.GetTimeRemaining(_dayToNight.FadeTime, percentage, ColorFadeFraction);
-				DOTween.To(() => _topColour, x => _topColour = x, EndColourTop, time);
-				DOTween.To(() => _bottomColour, y => _bottomColour = y, EndColourBottom, time);
+				float time = TimeUtils.GetTimeRemaining(_dayToNight.FadeTime, percentage / ColorFadeFraction, ColorFadeFraction);
+				DOTween.To(() => _topColour, x => _topColour = x, EndColourTop, time).SetTarget(this);
+				DOTween.To(() => _bottomColour, y => _bottomColour = y, EndColourBottom, time).SetTarget(this);
 
 				time = TimeUtils.GetTimeRemaining(_dayToNight.FadeTime, percentage, 1f);
 				transform.DOLocalMove(EndPosition, time);
@@ -102,8 +102,8 @@ public class SettingSun : MonoBehaviour
 		_mat.SetColor(_topID, _topColour);
 		_mat.SetColor(_bottomID, _bottomColour);
 
-		DOTween.To(() => _topColour, x => _topColour = x, EndColourTop, _dayToNight.FadeTime * ColorFadeFraction);
-		DOTween.To(() => _bottomColour, y => _bottomColour = y, EndColourBottom, _dayToNight.FadeTime * ColorFadeFraction);
+		DOTween.To(() => _topColour, x => _topColour = x, EndColourTop, _dayToNight.FadeTime * ColorFadeFraction).SetTarget(this);
+		DOTween.To(() => _bottomColour, y => _bottomColour = y, EndColourBottom, _dayToNight.FadeTime * ColorFadeFraction).SetTarget(this);
 		transform.DOLocalMove(EndPosition, _dayToNight.FadeTime);
 		transform.DOScale(new Vector3(EndScale, EndScale, EndScale), _dayToNight.FadeTime);
 	}
@@ -111,8 +111,7 @@ public class SettingSun : MonoBehaviour
 	private void HandleSunsetComplete()
 	{
 		_setShaderValues = false;
-		DOTween.Kill(_topColour);
-		DOTween.Kill(_bottomColour);
+		DOTween.Kill(this);
 		// Stops the move and scale tweens before the mesh is reset and hidden.
 		DOTween.Kill(transform);
 		_topColour = StartColorTop;

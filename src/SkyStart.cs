@@ -29,10 +29,10 @@ public class SkyStart : MonoBehaviour
         _transitioning = true;
 
         //kill tween in case one is currently running
-        DOTween.Kill(_currentColour);
+        DOTween.Kill(this);
 
         //Fade over duration and then stop changing the colour every frame at the end
-        DOTween.To(()=>_currentColour, x=> _currentColour = x, StartColour, time).OnComplete(SetTransitioningFalse);
+        DOTween.To(()=>_currentColour, x=> _currentColour = x, StartColour, time).SetTarget(this).OnComplete(SetTransitioningFalse);
     }
 
     void SetTransitioningFalse()

@@ -126,7 +126,7 @@ public class TintColorOverTime : MonoBehaviour {
                 break;
         }
 
-        DOTween.To(() => _tintColor, x => _tintColor = x, endColor, timeRemaining);
+        DOTween.To(() => _tintColor, x => _tintColor = x, endColor, timeRemaining).SetTarget(this);
     }
 
     private void HandleSunriseComplete() {
@@ -146,9 +146,9 @@ public class TintColorOverTime : MonoBehaviour {
     /// fadeFraction, e.g. FadeTime 10 with fraction 0.5 gives 5 seconds.
     /// </summary>
     private void TintToColor(Color newColor, float fadeFraction = 1, bool sunrise = false) {
-        DOTween.Kill(_tintColor);
+        DOTween.Kill(this);
 
-        DOTween.To(() => _tintColor, x => _tintColor = x, newColor, (sunrise ? _dayToNight.SunriseTime : _dayToNight.FadeTime) * fadeFraction);
+        DOTween.To(() => _tintColor, x => _tintColor = x, newColor, (sunrise ? _dayToNight.SunriseTime : _dayToNight.FadeTime) * fadeFraction).SetTarget(this);
     }
 
     /// <summary>

@@ -144,7 +144,7 @@ public class TintGroupOverTime : MonoBehaviour {
                 break;
         }
 
-        DOTween.To(() => _tintColor, x => _tintColor = x, endColor, timeRemaining);
+        DOTween.To(() => _tintColor, x => _tintColor = x, endColor, timeRemaining).SetTarget(this);
     }
 
     private void HandleSunriseComplete() {
@@ -164,9 +164,9 @@ public class TintGroupOverTime : MonoBehaviour {
     /// FadeTime.
     /// </summary>
     private void TintToColor(Color newColor, float fadeFraction = 1, bool sunrise = false) {
-        DOTween.Kill(_tintColor);
+        DOTween.Kill(this);
 
-        DOTween.To(() => _tintColor, x => _tintColor = x, newColor, (sunrise ? _dayToNight.SunriseTime : _dayToNight.FadeTime) * fadeFraction);
+        DOTween.To(() => _tintColor, x => _tintColor = x, newColor, (sunrise ? _dayToNight.SunriseTime : _dayToNight.FadeTime) * fadeFraction).SetTarget(this);
     }
 
     /// <summary>

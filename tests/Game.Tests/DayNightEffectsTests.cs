@@ -66,6 +66,78 @@ public class DayNightEffectsTests
 	}
 
 	[Fact]
+	public void ANewTransitionStopsTheTweensOfTheOneBefore()
+	{
+		// The sunrise's first grade segment, whose end starts the second, has 33 s left.
+		using (GameRun run = Continue(TimeOfDay.Sunrise, 0.1f, ConversationKey.Introduction, "Named"))
+		{
+			DayToNight dayToNight = run.Find<DayToNight>();
+			dayToNight.Sunrise();
+			run.Do("wait 40");
+			Assert.Equal(1f, dayToNight.Fade);
+		}
+	}
+
+	[Fact]
+	public void TheNightsEndBringsTheRisingMoonBackToItsStartToStay()
+	{
+		using (GameRun run = Continue(TimeOfDay.Sunrise, 0.95f, ConversationKey.Introduction, "Named"))
+		{
+			DayToNight dayToNight = run.Find<DayToNight>();
+			Vector3 start = run.Find<RisingMoon>().transform.localPosition;
+			dayToNight.ReadyToAdvanceTime();
+			run.Do("wait 10");
+			dayToNight.Sunrise();
+			run.Do("wait 5");
+			Assert.Equal(start.y, run.Find<RisingMoon>().transform.localPosition.y);
+		}
+	}
+
+	[Fact]
+	public void TheSunriseAfterAResumedSunsetStartsAtItsBeginning()
+	{
+		// 30 s of the sunset-to-night fade are left, then the night lasts 60 s.
+		using (GameRun run = Continue(TimeOfDay.Sunset, 0.5f, ConversationKey.Introduction, "Named"))
+		{
+			DayToNight dayToNight = run.Find<DayToNight>();
+			dayToNight.ForceWaitAtNight = true;
+			dayToNight.ReadyToAdvanceTime();
+			run.Do("wait 91");
+			Assert.Contains("Night Complete", run.Log);
+			Assert.Equal(dayToNight.NightLightIntensity, dayToNight.SunLight.GetComponent<Light>().intensity, 1);
+		}
+	}
+
+	[Fact]
+	public void ASunResumedMidFadeTakesItsColourFromTheColourFadesPart()
+	{
+		using (GameRun run = new GameRun(GameRun.SavedAt(ConversationKey.Introduction, TimeOfDay.Sunrise, 0.4f, "Named")))
+		{
+			SettingSun sun = run.ToStartMenu().Find<SettingSun>();
+			sun.ColorFadeFraction = 0.5f;
+			run.Do("press Space");
+			// 0.4 of a colour fade that ends at 0.5 is 0.8 of it, with 12 s of the 120 s fade left.
+			Assert.Equal(Color.Lerp(sun.StartColorTop, sun.EndColourTop, 0.8f).g, sun.GetComponent<MeshRenderer>().material.GetColor("_TopColor").g, 3);
+			run.Do("wait 12.5");
+			Assert.Equal(sun.EndColourTop.g, sun.GetComponent<MeshRenderer>().material.GetColor("_TopColor").g, 3);
+		}
+	}
+
+	[Fact]
+	public void ASkyFadeStartedDuringAnotherEndsOnTheSkysColour()
+	{
+		using (GameRun run = new GameRun())
+		{
+			// Skipping the intro fades the sky over 3.5 s.
+			run.Do("wait 1", "press Return", "press Return", "wait 1");
+			SkyStart sky = run.Find<SkyStart>();
+			sky.FadeToColor(3.5f);
+			run.Do("wait 5");
+			Assert.Equal(sky.StartColour.r, sky.GetComponent<MeshRenderer>().material.GetColor("_TintColor").r, 3);
+		}
+	}
+
+	[Fact]
 	public void StormLinesReachTheRainAndTheLightning()
 	{
 		using (GameRun run = Continue(TimeOfDay.Sunset, 1f, ConversationKey.Storm))
