@@ -165,11 +165,12 @@ public class AnimateDialogue : MonoBehaviour {
         DriftUp = false;
         m_stacking = false;
         m_stackIndex = 0;
-        // Each child is returned to the pool and then destroyed.
-        foreach (Transform child in LetterParent)
+        // Each child's tweens are stopped and it is returned to the pool, last first, as Recycle
+        // moves it out of LetterParent.
+        for (int i = LetterParent.childCount - 1; i >= 0; i--)
         {
-            child.gameObject.Recycle();
-            Destroy(child.gameObject);
+            LetterParent.GetChild(i).DOKill();
+            LetterParent.GetChild(i).gameObject.Recycle();
         }
         if (m_currentDeerLetters != null)
         {
@@ -679,7 +680,7 @@ public class AnimateDialogue : MonoBehaviour {
         letter.transform.localPosition = startPosition;
         letter.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
 
-        m_textGrowSequence = DOTween.Sequence();
+        m_textGrowSequence = DOTween.Sequence().SetTarget(letter.transform);
         m_textGrowSequence.Append(letter.transform.DOLocalMoveY(UnityEngine.Random.Range(160f, 190f), 3).SetEase(Ease.InOutQuad));
         m_textGrowSequence.Insert(0, letter.transform.DOScale(new Vector3(GrowTextScaleEnd, GrowTextScaleEnd, 1), 0.5f).SetEase(Ease.InQuad));
         m_textGrowSequence.Play();
@@ -689,7 +690,7 @@ public class AnimateDialogue : MonoBehaviour {
         letter.transform.localPosition = startPosition;
         letter.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
 
-        m_textGrowSequence = DOTween.Sequence();
+        m_textGrowSequence = DOTween.Sequence().SetTarget(letter.transform);
         // Each later letter drifts higher. For example, at index 10 the target is 10 + 15 = 25
         // above the start.
         m_textGrowSequence.Append(letter.transform.DOLocalMoveY(startPosition.y + 10 + index * 1.5f, 3).SetEase(Ease.InOutQuad));

@@ -2,10 +2,10 @@
 // extension methods. Spawn hands back a pooled instance of the prefab (recycled in an earlier
 // frame and not destroyed since) or else a new Object.Instantiate copy; either way the instance
 // is put at the root at local position zero with no rotation and activated (the scene's prefabs
-// are inactive templates). Recycle deactivates an instance Spawn made and pools it, keeping its
-// parent (callers recycle while iterating over that parent); anything else it is given is
-// destroyed. Waiting a frame before reuse means an instance recycled and then destroyed in the
-// same frame (destruction happens at the end of the frame) is never handed out again.
+// are inactive templates). Recycle moves an instance Spawn made to the root (the helper keeps it
+// under its pool object), deactivates it and pools it; anything else it is given is destroyed.
+// Waiting a frame before reuse means an instance recycled and then destroyed in the same frame
+// (destruction happens at the end of the frame) is never handed out again.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -51,6 +51,7 @@ public static class ObjectPool
 			return;
 		}
 		_spawned.Remove(obj);
+		obj.transform.SetParent(null);
 		obj.SetActive(false);
 		List<Pooled> list;
 		if (!_pooled.TryGetValue(prefab, out list))

@@ -93,4 +93,18 @@ public class StoryTests
 			Assert.Equal(new[] { "Introduction", "Wind", "IsThatIt", "Squirrel", "Constellations", "Badger", "Storm", "Reflection" }, Started(run));
 		}
 	}
+
+	[Fact]
+	public void TheLettersOfALineThatFloatedAwayComeBackFromThePoolToRestOnTheNextLine()
+	{
+		using (GameRun run = new GameRun(GameRun.SavedAt(ConversationKey.Owl, TimeOfDay.Night, 0f, "Gone")))
+		{
+			run.ToStartMenu().Do("press Space", "wait 3"); // "Up and away." floats up
+			UnityEngine.Transform letters = run.Find<AnimateDialogue>().LetterParent;
+			var floated = Enumerable.Range(0, letters.childCount).Select(i => letters.GetChild(i)).ToArray();
+			Assert.Equal(10, floated.Length);
+			run.Do("wait 3"); // the next, longer line is showing
+			Assert.All(floated, letter => Assert.True(letter != null && letter.gameObject.activeSelf && letter.parent == letters && letter.localPosition.y == 0f));
+		}
+	}
 }
