@@ -98,9 +98,8 @@ public class PlayerDialogue : MonoBehaviour {
 		}
 
 		if(line.Contains("{")) {
-			// The second argument is a length, so this removes from the first '{' a span longer
-			// than the tag unless the tag starts at index 0.
-			line = line.Remove(line.IndexOf("{"), line.IndexOf("{") + line.IndexOf("}")+1);
+			// Removes the first tag, from its '{' to its '}'.
+			line = line.Remove(line.IndexOf("{"), line.IndexOf("}") - line.IndexOf("{")+1);
 		}
 
 		line = AssignPersistentVariables(line);
@@ -280,9 +279,9 @@ public class PlayerDialogue : MonoBehaviour {
 
 		// Right edge = bubble centre plus half its target width, checked in screen space against
 		// Screen.width.
-		float edge = rightOption.position.x + dialogueOption.TargetDelta().x*0.5f;
+		float edge = rightOption.localPosition.x + dialogueOption.TargetDelta().x*0.5f;
 		Vector3 localPos = new Vector3(edge, rightOption.localPosition.y, rightOption.localPosition.z);
-		Vector3 worldPos = rightOption.TransformPoint(localPos);
+		Vector3 worldPos = transform.TransformPoint(localPos);
 		Vector3 screenEdgePos = DialogueCamera.WorldToScreenPoint(worldPos);
 
 		if(screenEdgePos.x > Screen.width) {

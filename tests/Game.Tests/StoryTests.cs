@@ -107,4 +107,20 @@ public class StoryTests
 			Assert.All(floated, letter => Assert.True(letter != null && letter.gameObject.activeSelf && letter.parent == letters && letter.localPosition.y == 0f));
 		}
 	}
+
+	[Fact]
+	public void RepliesDropAMidLineTagAndStayPutWhenTheRowFitsTheScreen()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.ToStartMenu();
+			PlayerDialogue replies = run.Find<PlayerDialogue>();
+			replies.transform.parent.position = new UnityEngine.Vector3(960f, 540f, 0f); // the canvas at the screen's centre
+			replies.DisplayNextPlayerOptions(new List<PlayerDialogueVO> {
+				new PlayerDialogueVO { Text = "Yes" }, new PlayerDialogueVO { Text = "No" }, new PlayerDialogueVO { Text = "Look out {type,action}below" } });
+			run.Do("wait 2");
+			Assert.True(run.Shows("Look out below"));
+			Assert.Equal(960f, replies.transform.position.x);
+		}
+	}
 }
