@@ -466,7 +466,7 @@ public class AnimateDialogue : MonoBehaviour {
             if (m_currentDeerTextLine.Contains("{vibrate"))
             {
                 string name = m_currentDeerTextLine.Replace("{", string.Empty);
-                name = m_currentDeerTextLine.Replace("}", string.Empty);
+                name = name.Replace("}", string.Empty);
                 name = name.Trim();
                 if (EventVibrateTriggered != null)
                 {
@@ -528,10 +528,10 @@ public class AnimateDialogue : MonoBehaviour {
         {
             if (m_currentDeerLetters != null && m_currentDeerLetters.Count > 0)
             {
-                // The upper bound is exclusive and capped at the last spawned letter, so while
-                // letters are still appearing the wave only touches those that exist. It reads
-                // slots 0 and 1 of m_effectIndexes, which only a "{sin|" line fills.
-                for (int i = m_effectIndexes[0], l = Mathf.Min(m_effectIndexes[1], m_currentDeerLetters.Count - 1); i < l; i++)
+                // The upper bound is exclusive and capped at the number of spawned letters, so
+                // while letters are still appearing the wave only touches those that exist. It
+                // reads slots 0 and 1 of m_effectIndexes, which only a "{sin|" line fills.
+                for (int i = m_effectIndexes[0], l = Mathf.Min(m_effectIndexes[1], m_currentDeerLetters.Count); i < l; i++)
                 {
                     Vector3 pos = m_currentDeerLetters[i].transform.localPosition;
                     float yy = pos.y + Mathf.Sin(Time.time * SineSpeed + i * SineWidth) * SineAmplitude;
@@ -642,6 +642,10 @@ public class AnimateDialogue : MonoBehaviour {
                 // after each stacked line for SetText, so it stays equal to the character index in
                 // the laid-out text.
                 totalIndex++;
+                if (m_letterDelay < LetterDelayMin)
+                {
+                    UpdateLetterDelay(SaveData.GetTextSpeed());
+                }
                 yield return new WaitForSeconds(m_letterDelay);
             }
             else
@@ -711,9 +715,9 @@ public class AnimateDialogue : MonoBehaviour {
             letterTime = overrideTime;
         }
         m_textGrowSequence = DOTween.Sequence();
-        m_textGrowSequence.Append(letter.transform.DOScale(new Vector3(GrowTextScaleMax, GrowTextScaleMax, 1), letterTime)).SetEase(Ease.OutQuad);
-        m_textGrowSequence.Append(letter.transform.DOScale(new Vector3(GrowTextScaleEnd, GrowTextScaleEnd, 1), letterTime)).SetEase(Ease.InQuad);
-        m_textGrowSequence.Insert(0, letter.transform.DOLocalMoveY(startPosition.y, 0.15f)).SetEase(Ease.InOutQuad);
+        m_textGrowSequence.Append(letter.transform.DOScale(new Vector3(GrowTextScaleMax, GrowTextScaleMax, 1), letterTime).SetEase(Ease.OutQuad));
+        m_textGrowSequence.Append(letter.transform.DOScale(new Vector3(GrowTextScaleEnd, GrowTextScaleEnd, 1), letterTime).SetEase(Ease.InQuad));
+        m_textGrowSequence.Insert(0, letter.transform.DOLocalMoveY(startPosition.y, 0.15f).SetEase(Ease.InOutQuad));
 
         letter.transform.localPosition = startPosition + new Vector3(0, GrowTextHeightEnd, 0);
         letter.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);

@@ -138,7 +138,7 @@ public class PlayerDialogueOption : MonoBehaviour, IDialogue
     {
         Sequence seq = DOTween.Sequence();
         seq.Insert(0, transform.DOLocalMoveY(transform.localPosition.y + FadeOutHeightMovement, FadeTime));
-        seq.Append(_speechBubbleTransform.DOSizeDelta(_speechBubbleTransform.sizeDelta + FadeOutSizeDeltaIncrease, FadeTime));
+        seq.Insert(0, _speechBubbleTransform.DOSizeDelta(_speechBubbleTransform.sizeDelta + FadeOutSizeDeltaIncrease, FadeTime));
         seq.Insert(0, _speechBubbleGraphic.DOFade(0, FadeTime));
         seq.Insert(0, _textMesh.transform.DOScale(FadeOutTextScale, FadeTime));
         seq.Insert(0, _textMesh.DOFade(0, FadeTime));
