@@ -165,11 +165,12 @@ public class AnimateDialogue : MonoBehaviour {
         DriftUp = false;
         m_stacking = false;
         m_stackIndex = 0;
-        // Each child is returned to the pool and then destroyed.
-        foreach (Transform child in LetterParent)
+        // Each child's tweens are stopped and it is returned to the pool, last first, as Recycle
+        // moves it out of LetterParent.
+        for (int i = LetterParent.childCount - 1; i >= 0; i--)
         {
-            child.gameObject.Recycle();
-            Destroy(child.gameObject);
+            LetterParent.GetChild(i).DOKill();
+            LetterParent.GetChild(i).gameObject.Recycle();
         }
         if (m_currentDeerLetters != null)
         {
@@ -465,7 +466,7 @@ public class AnimateDialogue : MonoBehaviour {
             if (m_currentDeerTextLine.Contains("{vibrate"))
             {
                 string name = m_currentDeerTextLine.Replace("{", string.Empty);
-                name = m_currentDeerTextLine.Replace("}", string.Empty);
+                name = name.Replace("}", string.Empty);
                 name = name.Trim();
                 if (EventVibrateTriggered != null)
                 {
@@ -527,10 +528,10 @@ public class AnimateDialogue : MonoBehaviour {
         {
             if (m_currentDeerLetters != null && m_currentDeerLetters.Count > 0)
             {
-                // The upper bound is exclusive and capped at the last spawned letter, so while
-                // letters are still appearing the wave only touches those that exist. It reads
-                // slots 0 and 1 of m_effectIndexes, which only a "{sin|" line fills.
-                for (int i = m_effectIndexes[0], l = Mathf.Min(m_effectIndexes[1], m_currentDeerLetters.Count - 1); i < l; i++)
+                // The upper bound is exclusive and capped at the number of spawned letters, so
+                // while letters are still appearing the wave only touches those that exist. It
+                // reads slots 0 and 1 of m_effectIndexes, which only a "{sin|" line fills.
+                for (int i = m_effectIndexes[0], l = Mathf.Min(m_effectIndexes[1], m_currentDeerLetters.Count); i < l; i++)
                 {
                     Vector3 pos = m_currentDeerLetters[i].transform.localPosition;
                     float yy = pos.y + Mathf.Sin(Time.time * SineSpeed + i * SineWidth) * SineAmplitude;
@@ -641,6 +642,10 @@ public class AnimateDialogue : MonoBehaviour {
                 // after each stacked line for SetText, so it stays equal to the character index in
                 // the laid-out text.
                 totalIndex++;
+                if (m_letterDelay < LetterDelayMin)
+                {
+                    UpdateLetterDelay(SaveData.GetTextSpeed());
+                }
                 yield return new WaitForSeconds(m_letterDelay);
             }
             else
@@ -679,7 +684,7 @@ public class AnimateDialogue : MonoBehaviour {
         letter.transform.localPosition = startPosition;
         letter.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
 
-        m_textGrowSequence = DOTween.Sequence();
+        m_textGrowSequence = DOTween.Sequence().SetTarget(letter.transform);
         m_textGrowSequence.Append(letter.transform.DOLocalMoveY(UnityEngine.Random.Range(160f, 190f), 3).SetEase(Ease.InOutQuad));
         m_textGrowSequence.Insert(0, letter.transform.DOScale(new Vector3(GrowTextScaleEnd, GrowTextScaleEnd, 1), 0.5f).SetEase(Ease.InQuad));
         m_textGrowSequence.Play();
@@ -689,7 +694,7 @@ public class AnimateDialogue : MonoBehaviour {
         letter.transform.localPosition = startPosition;
         letter.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
 
-        m_textGrowSequence = DOTween.Sequence();
+        m_textGrowSequence = DOTween.Sequence().SetTarget(letter.transform);
         // Each later letter drifts higher. For example, at index 10 the target is 10 + 15 = 25
         // above the start.
         m_textGrowSequence.Append(letter.transform.DOLocalMoveY(startPosition.y + 10 + index * 1.5f, 3).SetEase(Ease.InOutQuad));
@@ -710,9 +715,9 @@ public class AnimateDialogue : MonoBehaviour {
             letterTime = overrideTime;
         }
         m_textGrowSequence = DOTween.Sequence();
-        m_textGrowSequence.Append(letter.transform.DOScale(new Vector3(GrowTextScaleMax, GrowTextScaleMax, 1), letterTime)).SetEase(Ease.OutQuad);
-        m_textGrowSequence.Append(letter.transform.DOScale(new Vector3(GrowTextScaleEnd, GrowTextScaleEnd, 1), letterTime)).SetEase(Ease.InQuad);
-        m_textGrowSequence.Insert(0, letter.transform.DOLocalMoveY(startPosition.y, 0.15f)).SetEase(Ease.InOutQuad);
+        m_textGrowSequence.Append(letter.transform.DOScale(new Vector3(GrowTextScaleMax, GrowTextScaleMax, 1), letterTime).SetEase(Ease.OutQuad));
+        m_textGrowSequence.Append(letter.transform.DOScale(new Vector3(GrowTextScaleEnd, GrowTextScaleEnd, 1), letterTime).SetEase(Ease.InQuad));
+        m_textGrowSequence.Insert(0, letter.transform.DOLocalMoveY(startPosition.y, 0.15f).SetEase(Ease.InOutQuad));
 
         letter.transform.localPosition = startPosition + new Vector3(0, GrowTextHeightEnd, 0);
         letter.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);

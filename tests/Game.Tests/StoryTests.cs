@@ -93,4 +93,34 @@ public class StoryTests
 			Assert.Equal(new[] { "Introduction", "Wind", "IsThatIt", "Squirrel", "Constellations", "Badger", "Storm", "Reflection" }, Started(run));
 		}
 	}
+
+	[Fact]
+	public void TheLettersOfALineThatFloatedAwayComeBackFromThePoolToRestOnTheNextLine()
+	{
+		using (GameRun run = new GameRun(GameRun.SavedAt(ConversationKey.Owl, TimeOfDay.Night, 0f, "Gone")))
+		{
+			run.ToStartMenu().Do("press Space", "wait 3"); // "Up and away." floats up
+			UnityEngine.Transform letters = run.Find<AnimateDialogue>().LetterParent;
+			var floated = Enumerable.Range(0, letters.childCount).Select(i => letters.GetChild(i)).ToArray();
+			Assert.Equal(10, floated.Length);
+			run.Do("wait 3"); // the next, longer line is showing
+			Assert.All(floated, letter => Assert.True(letter != null && letter.gameObject.activeSelf && letter.parent == letters && letter.localPosition.y == 0f));
+		}
+	}
+
+	[Fact]
+	public void RepliesDropAMidLineTagAndStayPutWhenTheRowFitsTheScreen()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.ToStartMenu();
+			PlayerDialogue replies = run.Find<PlayerDialogue>();
+			replies.transform.parent.position = new UnityEngine.Vector3(960f, 540f, 0f); // the canvas at the screen's centre
+			replies.DisplayNextPlayerOptions(new List<PlayerDialogueVO> {
+				new PlayerDialogueVO { Text = "Yes" }, new PlayerDialogueVO { Text = "No" }, new PlayerDialogueVO { Text = "Look out {type,action}below" } });
+			run.Do("wait 2");
+			Assert.True(run.Shows("Look out below"));
+			Assert.Equal(960f, replies.transform.position.x);
+		}
+	}
 }
