@@ -18,7 +18,7 @@ public class ResolutionManager : MonoBehaviour
 	
 	/// <summary>
 	/// Static, so the highest listed resolution is applied once per run and not again when the menu
-	/// reloads.
+	/// reloads; a reloaded menu starts at the screen's resolution.
 	/// </summary>
 	static bool SET_RES = false;
 
@@ -30,20 +30,27 @@ public class ResolutionManager : MonoBehaviour
 	void Awake()
 	{
 		GetResolutions();
+		// Uses the last entry of Screen.resolutions as the default.
+		_defaultResolution = Screen.resolutions[ _resolutions.Length - 1 ];
+		for ( int i = 0; i < _resolutions.Length; i++ )
+		{
+			if ( ResolutionsMatch( _resolutions[ i ], new Resolution { width = Screen.width, height = Screen.height } ) )
+			{
+				_currentResolution = i;
+			}
+		}
 
 		if ( !SET_RES )
 		{
 			SET_RES = true;
-			// Uses the last entry of Screen.resolutions as the default.
 			_currentResolution = _resolutions.Length - 1;
-			_defaultResolution = Screen.resolutions[ _currentResolution ];
 			
 			ApplyResolution();
-			
-			_resolutionText.text = _defaultResolution.width + " x " + _defaultResolution.height;
-
-			SetArrows();
 		}
+
+		_resolutionText.text = _resolutions[ _currentResolution ].width + " x " + _resolutions[ _currentResolution ].height;
+
+		SetArrows();
 	}
 
 	public void ToggleInputAllowed( bool allowed )
@@ -120,8 +127,10 @@ public class ResolutionManager : MonoBehaviour
 
 	public void ResetToDefaults()
 	{
-		// _defaultResolution is set only by the instance whose Awake ran first, so other instances
-		// hold a zero-size value here.
+		_currentResolution = _resolutions.Length - 1;
+		_resolutionText.text = _defaultResolution.width + " x " + _defaultResolution.height;
+		SetArrows();
+
 		Screen.SetResolution( _defaultResolution.width, _defaultResolution.height, Screen.fullScreen );
 	}
 }

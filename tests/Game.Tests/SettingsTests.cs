@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 public class SettingsTests
@@ -50,6 +51,27 @@ public class SettingsTests
 		{
 			Assert.Contains("sfxVolume slider 0.90", run.Screen());
 			Assert.False(run.Shows("ON"));
+		}
+	}
+
+	[Fact]
+	public void AMenuLoadedAgainKeepsTheScreensResolutionAndResetThenDoneGivesTheHighest()
+	{
+		using (GameRun run = OpenFromTitle(new GameRun()))
+		{
+			run.Do("press DownArrow", "press LeftArrow", "press LeftArrow", "press RightArrow", "press UpArrow", "press Space", "wait 1");
+			Assert.Equal(1600, Screen.width);
+
+			// New Game, pause, quit to title: the scene loads again.
+			run.Do("press UpArrow", "press Space", "wait 4", "press Return", "wait 1", "press DownArrow", "press Space", "wait 1", "press DownArrow", "press Space", "wait 5");
+			run.ToStartMenu().Do("press DownArrow", "press DownArrow", "press Space", "wait 1", "press Space", "wait 1");
+			Assert.Equal(1600, Screen.width);
+
+			run.Do("press Space", "wait 1", "press UpArrow", "press Space");
+			Assert.Equal(1920, Screen.width);
+			Assert.True(run.Shows("1920 x 1080"));
+			run.Do("press DownArrow", "press Space", "wait 1");
+			Assert.Equal(1920, Screen.width);
 		}
 	}
 
