@@ -28,8 +28,8 @@ public class SettingsMenu : MonoBehaviour
     private const float FOOTER_HEIGHT_SEVEN_ITEMS = 83.47f;
 
     /// <summary>
-    /// These counts bound the index in IncrementIndex, DecrementIndex and Show. With 7, the index
-    /// wraps between 0 and 6 only.
+    /// The rows each mode shows. The index always runs over the nine fixed indices, and
+    /// IncrementIndex and DecrementIndex pass over the rows a mode hides.
     /// </summary>
     private const int NUM_OPTIONS_PC = 9;
     private const int NUM_OPTIONS_CONSOLE = 7;
@@ -130,7 +130,7 @@ public class SettingsMenu : MonoBehaviour
     public void Show()
     {
         //Start at the DONE button
-        SetCurrentMenuIndex(GetNumOptionsForMenuMode() - 1);
+        SetCurrentMenuIndex(NUM_OPTIONS_PC - 1);
 
         HighlightSelected();
 
@@ -353,13 +353,17 @@ public class SettingsMenu : MonoBehaviour
 
     private void IncrementIndex()
     {
-        // Moving past the last index of the current mode wraps to 0. Moving below 0 wraps to the
-        // last index.
+        // Moving past Done wraps to 0. Moving below 0 wraps to Done. A hidden row is passed over.
         SetCurrentMenuIndex(_currentMenuIndex + 1);
 
-        if (_currentMenuIndex > GetNumOptionsForMenuMode() - 1)
+        if (_currentMenuIndex > NUM_OPTIONS_PC - 1)
         {
             SetCurrentMenuIndex(0);
+        }
+
+        if (RowHidden(_currentMenuIndex))
+        {
+            IncrementIndex();
         }
     }
 
@@ -369,8 +373,23 @@ public class SettingsMenu : MonoBehaviour
 
         if (_currentMenuIndex < 0)
         {
-            SetCurrentMenuIndex(GetNumOptionsForMenuMode() - 1);
+            SetCurrentMenuIndex(NUM_OPTIONS_PC - 1);
         }
+
+        if (RowHidden(_currentMenuIndex))
+        {
+            DecrementIndex();
+        }
+    }
+
+    /// <summary>
+    /// Rows 0 to 6 are hidden when SetLayoutForMenuMode switched them off; reset and done always
+    /// show.
+    /// </summary>
+    private bool RowHidden(int index)
+    {
+        Transform[] rows = { _resolutionsTransform, _qualityTransform, _sfxVolumeTransform, _musicVolumeTransform, _textSpeedTransform, _muteTransform, _vibrationsTransform };
+        return index < rows.Length && !rows[index].gameObject.activeSelf;
     }
 
     private void HighlightSelected()
@@ -552,10 +571,13 @@ public class SettingsMenu : MonoBehaviour
 
     private void FocusTransform(Transform transform, bool text)
     {
+        // Records the current X scale so the row can be restored later, unless the row is already
+        // focused and so enlarged. The one value is used for all axes.
+        if (transform != _activeTransform)
+        {
+            _activeTransformDefaultScale = transform.localScale.x;
+        }
         _activeTransform = transform;
-        // Records the current X scale so the row can be restored later. The one value is used for
-        // all axes.
-        _activeTransformDefaultScale = transform.localScale.x;
 
 
         var scaleTarget = text ? 1.1f : 1.05f;
