@@ -97,13 +97,13 @@ public class QualityManager : MonoBehaviour
 			return;
 		}
 
+		// Truncates the float; the slider is expected to hold whole numbers.
+		_currentQualitySetting = (int)value;
+
 		if ( EventQualityModified != null )
 		{
 			EventQualityModified();
 		}
-
-		// Truncates the float; the slider is expected to hold whole numbers.
-		_currentQualitySetting = (int)value;
 	}
 
 	void OnEnable()
