@@ -41,7 +41,7 @@ public class SaveIcon : MonoBehaviour
 		// tweens.
 		_image.DOKill();
 
-		Sequence sequence = DOTween.Sequence();
+		Sequence sequence = DOTween.Sequence().SetTarget(_image);
 		// Two fade-in and fade-out cycles, four seconds in total, peaking at 0.6 alpha.
 		sequence.Append(_image.DOFade(FADE_MAX, 1f).SetEase(Ease.InOutQuad));
 		sequence.Append(_image.DOFade(0f, 1f).SetEase(Ease.InOutQuad));
