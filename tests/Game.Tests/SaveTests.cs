@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -31,6 +32,24 @@ public class SaveTests
 			Assert.Equal(2, director.GetMood());
 			Assert.Equal("Bessie", run.Find<PersistentData>().CarName);
 			Assert.True(run.Shows("Shout for help"));
+		}
+	}
+
+	[Fact]
+	public void ASaveAtASquirrelThatOpenedTheStoryResumesWithoutTheFlyoverPastTheCliff()
+	{
+		string data;
+		using (GameRun first = new GameRun())
+		{
+			SaveData.SetCurrentStructure(1);
+			SaveData.Save(TimeOfDay.Sunrise, 0f, ConversationKey.Squirrel, "Start", new Dictionary<string, string> { { "nodeer", "1" } }, 0);
+			data = first.DataDir;
+		}
+
+		using (GameRun run = new GameRun(data))
+		{
+			run.ToStartMenu().Do("press Space", "wait 1");
+			Assert.False(run.Find<Director>().PostCliffFlyover());
 		}
 	}
 
