@@ -183,14 +183,14 @@ public class VibrationsManager : MonoBehaviour
 				{
 					if (fadeIn)
 					{
-						DOTween.Kill(_vibrationFader, false);
+						DOTween.Kill(this, false);
 						// The fade resumes from the fader's current level, so a fade that
 						// interrupts another starts where that one was.
 						if (float.IsNaN(_vibrationFader) || _vibrationFader < 0)
 						{
 							_vibrationFader = 0.0f;
 						}
-						DOTween.To(() => _vibrationFader, x => _vibrationFader = x, value, fadeTime).SetEase(Ease.InOutQuad)
+						DOTween.To(() => _vibrationFader, x => _vibrationFader = x, value, fadeTime).SetTarget(this).SetEase(Ease.InOutQuad)
 							.OnUpdate(() => 
 								{
 									// Each tween step re-enters without fading, which writes the
@@ -298,11 +298,11 @@ public class VibrationsManager : MonoBehaviour
 				{
 					if (fadeOut)
 					{
-						DOTween.Kill(_vibrationFader, false);
+						DOTween.Kill(this, false);
 						// The fade starts from motor 0's present strength rather than from the
 						// last target.
 						_vibrationFader = controller.GetVibration(0);
-						DOTween.To(() => _vibrationFader, x => _vibrationFader = x, 0.0f, fadeTime).SetEase(Ease.InOutQuad)
+						DOTween.To(() => _vibrationFader, x => _vibrationFader = x, 0.0f, fadeTime).SetTarget(this).SetEase(Ease.InOutQuad)
 							.OnUpdate(() => 
 								{
 									StartVibration(_vibrationFader);

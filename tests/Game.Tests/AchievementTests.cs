@@ -64,4 +64,26 @@ public class AchievementTests
 			Assert.Equal(0f, Pad.GetVibration(1));
 		}
 	}
+
+	[Fact]
+	public void AVibrationFadeCancelsTheFadeStillRunning()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.NewGame();
+			VibrationsManager vibrations = run.Find<VibrationsManager>();
+			vibrations.StartVibration(0.8f, true, 1);
+			run.Do("wait 1.5");
+			vibrations.StopVibration(true, 2);
+			run.Do("wait 0.5");
+			vibrations.StartVibration(0.2f, true, 1);
+			run.Do("wait 3");
+			Assert.Equal(0.2f, Pad.GetVibration(0), 2);
+			vibrations.StartVibration(0.8f, true, 2);
+			run.Do("wait 0.5");
+			vibrations.StopVibration(true, 1);
+			run.Do("wait 3");
+			Assert.Equal(0f, Pad.GetVibration(0));
+		}
+	}
 }
