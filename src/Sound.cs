@@ -29,6 +29,8 @@ public class Sound : Singleton <Sound>
 	AudioSource source = GetSource(clip);
 	if (source != null)
 	{
+	    // A fade-out still running would stop the sound again when it completes.
+	    source.DOKill();
 	    // Restarts the sound from the start instead of layering a second play.
 	    if (source.isPlaying)
 	    {
@@ -58,6 +60,7 @@ public class Sound : Singleton <Sound>
 	AudioSource source = GetSource(clip);
 	if (source != null)
 	{
+	    source.DOKill();
 	    if (source.isPlaying == false)
 	    {
 		source.Play();

@@ -114,6 +114,12 @@ public class SoundEventHandler : MonoBehaviour
 
 			if (name.Contains(":stopAll:"))
 			{
+				// Section tracks are not tracked above, so the playing one is faded out here.
+				if (_playingSection)
+				{
+					Singleton<SoundProxy>.Instance.FadeStopMusic(_lastSection.Name, .5f);
+				}
+
 				// Clearing the queue and next section means a running timer finds nothing to play
 				// and ends section playback.
 				_sectionQueue.Clear();

@@ -53,6 +53,7 @@ public class SoundManager : Singleton<SoundManager>
         _sfxSources         = new AudioSource[SfxBuffer];
         _soundLookup        = new Dictionary<string, AudioClip>();
         _usedSounds         = new Dictionary<string, AudioVO>();
+        _unfocusedMusicProgress = new List<SimpleAudioInfo>();
 
         // This list must exist before the first Update, which checks it for every idle music
         // source.
@@ -147,7 +148,9 @@ public class SoundManager : Singleton<SoundManager>
     public void LoadSound(string path)
     {
         var clip = Resources.Load<AudioClip>(path);
-        // The clip is keyed by its asset name, not by the path.
+        // The clip is keyed by its asset name, not by the path. A path with no clip adds nothing.
+        if (clip == null)
+            return;
         if (_soundLookup.ContainsKey(clip.name))
             _soundLookup[clip.name] = clip;
         else
@@ -230,7 +233,7 @@ public class SoundManager : Singleton<SoundManager>
         AudioVO clip = SetupVO(name, _musicVolume, volume, 0, loop, false, time);
 
         // Reports the seconds still to play: a 120s clip resumed at 45 reports 75.
-        if (sendEvent && EventSoundResumed != null)
+        if (sendEvent && EventSoundResumed != null && clip.clip != null)
             EventSoundResumed(name, (clip.clip.length - time));
 
         return PlayMusicSound(clip);
@@ -251,9 +254,10 @@ public class SoundManager : Singleton<SoundManager>
         clip.loop = loop;
         clip.fadeIn = fadein;
         clip.startTime = startTime;
+        clip.mute = _muteAll;
 
-        // Only the first VO per name is kept, until Update removes it when a source holding that
-        // clip goes idle.
+        // Only the first VO per name is kept, until Update removes it when the last source holding
+        // that clip goes idle.
         if (GetUsedSound(name) == null)
             _usedSounds.Add(name, clip);
 
@@ -391,6 +395,7 @@ public class SoundManager : Singleton<SoundManager>
         _fadeTarget = volume;
         _fadingTrack = name;
         _timeFadeStarted = Time.time;
+        _fadeTimeLeft = fadeTime;
         FadeVolumeOfSound(_musicSources, name, volume, fadeTime);
     }
 
@@ -470,7 +475,7 @@ public class SoundManager : Singleton<SoundManager>
         {
             var source = _musicSources[i];
             // With onlyIfPlaying, idle sources keep their old mute state. New plays take mute from
-            // the VO, not from _muteAll.
+            // the VO, which SetupVO sets from _muteAll.
             if (!onlyIfPlaying || (onlyIfPlaying && source.isPlaying))
                 MuteAudioSource(isMuted, source);
         }
@@ -559,11 +564,11 @@ public class SoundManager : Singleton<SoundManager>
 
             RemoveFromQueue(source);
 
-            // Called as playback starts, with the clip length in seconds; the delay is not
-            // included.
+            // Called as playback starts, with the clip length in seconds (0 with no clip); the
+            // delay is not included.
             if (callback != null)
             {
-                callback(source.clip.length);
+                callback(source.clip == null ? 0 : source.clip.length);
             }
             return source;
         }
@@ -590,6 +595,12 @@ public class SoundManager : Singleton<SoundManager>
         return (name != null && _usedSounds.ContainsKey(name)) ? _usedSounds[name] : null;
     }
 
+    bool ClipHeldElsewhere(AudioSource source)
+    {
+        // The VO is kept per name, so it stays while another source still holds the clip.
+        return Array.Exists(_musicSources, s => s != source && s.clip == source.clip) || Array.Exists(_sfxSources, s => s != source && s.clip == source.clip);
+    }
+
     public bool SoundExists(string name)
     {
         // Checks the cache only, so an Audio/Misc clip not yet requested reports false. A null
@@ -610,7 +621,8 @@ public class SoundManager : Singleton<SoundManager>
             // so their prepared clip survives.
             if (a != null && !a.isPlaying && a.clip != null && !_queuedSources.Contains(a))
             {
-                _usedSounds.Remove(a.clip.name);
+                if (!ClipHeldElsewhere(a))
+                    _usedSounds.Remove(a.clip.name);
                 if (EventSoundComplete != null)
                     EventSoundComplete(this, a.clip.name);
                 a.clip = null;
@@ -624,7 +636,8 @@ public class SoundManager : Singleton<SoundManager>
             AudioSource a = _sfxSources[i];
             if (a != null && !a.isPlaying && a.clip != null)
             {
-                _usedSounds.Remove(a.clip.name);
+                if (!ClipHeldElsewhere(a))
+                    _usedSounds.Remove(a.clip.name);
                 if (EventSoundComplete != null)
                     EventSoundComplete(this, a.clip.name);
                 a.clip = null;
@@ -637,9 +650,9 @@ public class SoundManager : Singleton<SoundManager>
     {
         if (_wasFading)
         {
-            // Stores the time elapsed since the fade began: started at 10s and lost at 13s gives
-            // 3. OnRegainedFocus uses this value as the fade duration.
-            _fadeTimeLeft = Time.time - _timeFadeStarted;
+            // Stores the time the fade still had to run: a 5s fade started at 10s and lost at 13s
+            // gives 2. OnRegainedFocus uses this value as the fade duration.
+            _fadeTimeLeft -= Time.time - _timeFadeStarted;
         }
         // A new list is made on each call. A second call before OnRegainedFocus finds the music
         // already stopped and replaces the snapshot with an empty one.
@@ -668,8 +681,9 @@ public class SoundManager : Singleton<SoundManager>
             {
                 SimpleAudioInfo ai = _unfocusedMusicProgress[i];
                 // Restarts at the saved time with no delay or fade-in, and raises
-                // EventSoundResumed with the time left.
-                PlayMusicAtTime(ai.name, ai.volume, ai.loop, ai.time, true);
+                // EventSoundResumed with the time left. The saved volume already holds the music
+                // volume, so it is set back as it was.
+                PlayMusicAtTime(ai.name, ai.volume, ai.loop, ai.time, true).volume = ai.volume;
             }
 
             // The fade is redone after the restarts because fades only touch sources that are
@@ -686,7 +700,6 @@ public class SoundManager : Singleton<SoundManager>
 
     public void ForgetFocus()
     {
-        // Needs OnLostFocus to have run once; the list is null before that.
         _unfocusedMusicProgress.Clear();
     }
 

@@ -35,12 +35,17 @@ public class StereoPanWave : MonoBehaviour
 
     private void PanRight()
     {
-        // Each leg chains the other on completion, so the ping-pong never stops once started.
-        DOTween.To(() => _stereoPan, x => _stereoPan = x, _rightMax, _fadeTime).OnComplete(PanLeft);
+        // Each leg chains the other on completion, so the ping-pong runs until OnDestroy kills it.
+        DOTween.To(() => _stereoPan, x => _stereoPan = x, _rightMax, _fadeTime).SetTarget(this).OnComplete(PanLeft);
     }
 
     private void PanLeft()
     {
-        DOTween.To(() => _stereoPan, x => _stereoPan = x, _leftMax, _fadeTime).OnComplete(PanRight);
+        DOTween.To(() => _stereoPan, x => _stereoPan = x, _leftMax, _fadeTime).SetTarget(this).OnComplete(PanRight);
+    }
+
+    private void OnDestroy()
+    {
+        DOTween.Kill(this);
     }
 }

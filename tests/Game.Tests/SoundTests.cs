@@ -87,4 +87,76 @@ public class SoundTests
 			Assert.Equal(0.5f, resumed.volume, 2);
 		}
 	}
+
+	[Fact]
+	public void AStopAllCueStopsThePlayingSection()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.NewGame();
+			SoundEventHandler cues = run.Find<SoundEventHandler>();
+			cues.HandleEventMusicTriggered(":section:deer_enters:0.5");
+			run.Do("wait 0.5");
+			Assert.Equal(new[] { "deer_enters" }, Music(run));
+			cues.HandleEventMusicTriggered(":stopAll:");
+			run.Do("wait 0.6");
+			Assert.Empty(Music(run));
+		}
+	}
+
+	[Fact]
+	public void AnEffectPlayedTwiceKeepsItsVolumeEntryUntilBothPlaysEnd()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.NewGame();
+			SoundManager sounds = run.Find<SoundManager>();
+			AudioSource first = sounds.PlaySFX("deer_enters");
+			run.Do("wait 1");
+			AudioSource second = sounds.PlaySFX("deer_enters");
+			run.Do("wait 1.5");
+			Assert.False(first.isPlaying);
+			sounds.ChangeVolumeOfClip("deer_enters", 0.5f);
+			sounds.FadeAllSFX(0.5f, 0.1f);
+			run.Do("wait 0.2");
+			Assert.Equal(0.25f, second.volume, 2);
+		}
+	}
+
+	[Fact]
+	public void WhilePausedNewSoundsAreMutedAndResumedMusicKeepsItsVolume()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.NewGame();
+			SoundManager sounds = run.Find<SoundManager>();
+			sounds.FadeAllMusic(0.5f, 0.1f);
+			run.Do("wait 1", "press Return", "wait 3");
+			Assert.True(sounds.PlaySFX("carHorn").mute);
+			run.Do("press Return");
+			Assert.Equal(0.4f, Playing(run, "internal thoughts_theme 1").volume, 2);
+		}
+	}
+
+	[Fact]
+	public void ASoundPlayedOrFadedInDuringItsFadeOutKeepsPlaying()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.ToStartMenu();
+			Sound sound = run.Find<Sound>();
+			AudioSource creak = sound.transform.FindChild("longCreak").GetComponent<AudioSource>();
+			sound.Play(SoundClip.LongCreak);
+			sound.FadeOut(SoundClip.LongCreak, 1.5f);
+			run.Do("wait 0.5");
+			sound.FadeIn(SoundClip.LongCreak, 0.5f, 1f);
+			run.Do("wait 1.2");
+			Assert.True(creak.isPlaying);
+			sound.FadeOut(SoundClip.LongCreak, 1.5f);
+			run.Do("wait 0.5");
+			sound.Play(SoundClip.LongCreak);
+			run.Do("wait 1.2");
+			Assert.True(creak.isPlaying);
+		}
+	}
 }
