@@ -77,17 +77,6 @@ namespace DG.Tweening
 		{
 			return t;
 		}
-
-		// Stops the tween where it is; complete jumps it to its end first and fires OnComplete.
-		public static void Kill(this Tween t, bool complete = false)
-		{
-			if (t.killed)
-				return;
-			if (complete)
-				t.Complete();
-			else
-				t.killed = true;
-		}
 	}
 
 	public static class ShortcutExtensions
