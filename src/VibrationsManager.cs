@@ -311,6 +311,7 @@ public class VibrationsManager : MonoBehaviour
 					}
 					else
 					{
+						DOTween.Kill(this, false);
 						controller.StopVibration();
 					}
 				}

@@ -84,6 +84,11 @@ public class AchievementTests
 			vibrations.StopVibration(true, 1);
 			run.Do("wait 3");
 			Assert.Equal(0f, Pad.GetVibration(0));
+			vibrations.StartVibration(0.8f, true, 2);
+			run.Do("wait 0.5");
+			vibrations.StopVibration();
+			run.Do("wait 3");
+			Assert.Equal(0f, Pad.GetVibration(0));
 		}
 	}
 }
