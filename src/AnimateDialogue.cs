@@ -238,16 +238,16 @@ public class AnimateDialogue : MonoBehaviour {
             
             if (m_currentDeerTextLine.Contains("{sin|"))
             {
-                string line1 = m_currentDeerTextLine;
-                line1 = line1.Replace(" ", string.Empty);
-                int index1 = line1.IndexOf('|');
-                int index2 = line1.IndexOf('}');
+                string line = m_currentDeerTextLine;
+                line = line.Replace(" ", string.Empty);
+                int startIndex = line.IndexOf('|');
+                int endIndex = line.IndexOf('}');
                 // The marks are counted on a copy with spaces removed, because spaces never get a
                 // sprite and m_currentDeerLetters holds only drawn letters. Subtracting 4 and 5
                 // takes off the "{sin|" characters in front of each mark. For "{sin|ab}", '|' is
                 // at 4 and '}' is at 7, which gives letter indexes 0 and 2.
-                m_effectIndexes.Add(index1 - 4);
-                m_effectIndexes.Add(index2 - 5);
+                m_effectIndexes.Add(startIndex - 4);
+                m_effectIndexes.Add(endIndex - 5);
                 m_currentDeerTextLine = m_currentDeerTextLine.Replace("{sin|", string.Empty);
                 m_currentDeerTextLine = m_currentDeerTextLine.Replace("}", string.Empty);
                 SineWave = true;
@@ -357,14 +357,14 @@ public class AnimateDialogue : MonoBehaviour {
                 string name = m_currentDeerTextLine.Replace("{fadeMusic,", string.Empty);
                 name = name.Replace("}", string.Empty);
                 float vol = 0;
-                float speed = 5;
+                float fadeTime = 5;
                 // The form "{fadeMusic,0.5:2}" gives volume 0.5 over time 2. Without a colon the
                 // time defaults to 5.
                 if (name.Contains(":"))
                 {
                     string[] splits = name.Split(':');
                     vol = ParseUtils.ParseFloatCultureInvariant(splits[0]);
-                    speed = ParseUtils.ParseFloatCultureInvariant(splits[1]);
+                    fadeTime = ParseUtils.ParseFloatCultureInvariant(splits[1]);
                 }
                 else
                 {
@@ -372,7 +372,7 @@ public class AnimateDialogue : MonoBehaviour {
                 }
                 if (EventFadePlayingMusicVolume != null)
                 {
-                    EventFadePlayingMusicVolume.Invoke(vol, speed);
+                    EventFadePlayingMusicVolume.Invoke(vol, fadeTime);
                 }
                 m_currentDeerTextLine = " ";
             }
@@ -381,14 +381,14 @@ public class AnimateDialogue : MonoBehaviour {
                 string name = m_currentDeerTextLine.Replace("{masterVol,", string.Empty);
                 name = name.Replace("}", string.Empty);
                 int type = 1;
-                float speed = 5;
+                float fadeTime = 5;
                 // The form "{masterVol,2:3}" gives type 2 over time 3. Without a colon the time
                 // defaults to 5.
                 if (name.Contains(":"))
                 {
                     string[] splits = name.Split(':');
 					type = ParseUtils.ParseIntCultureInvariant(splits[0]);
-					speed = ParseUtils.ParseFloatCultureInvariant(splits[1]);
+					fadeTime = ParseUtils.ParseFloatCultureInvariant(splits[1]);
                 }
                 else
                 {
@@ -396,7 +396,7 @@ public class AnimateDialogue : MonoBehaviour {
                 }
                 if (EventFadeMasterVolume != null)
                 {
-                    EventFadeMasterVolume.Invoke(type, speed);
+                    EventFadeMasterVolume.Invoke(type, fadeTime);
                 }
                 m_currentDeerTextLine = " ";
             }

@@ -131,37 +131,37 @@ public class ConversationParser : MonoBehaviour {
 							tmp = tmp.Replace("$done", string.Empty);
 							tmp = tmp.Replace("]]", string.Empty);
 						}
-						string sid = tmp.Substring(0, tmp.IndexOf("|"));
+						string optionText = tmp.Substring(0, tmp.IndexOf("|"));
 						string link = tmp.Substring(tmp.IndexOf("|")+1);
 
 						// Prefix tags are peeled in the fixed order start, timeOfDay,
 						// ignoreLayout, anger; each cut drops text up to the first '}', so tags
 						// must appear in this order at the front.
-						if(sid.Contains("{start,")) {
-							vo.ConversationLink = ExtractConversationKey(sid);
-							sid = sid.Substring(sid.IndexOf('}')+1);
+						if(optionText.Contains("{start,")) {
+							vo.ConversationLink = ExtractConversationKey(optionText);
+							optionText = optionText.Substring(optionText.IndexOf('}')+1);
 						}
 
-						if(sid.Contains("{timeOfDay}")) {
+						if(optionText.Contains("{timeOfDay}")) {
 							vo.AdvanceTime = true;
-							sid = sid.Substring(sid.IndexOf('}')+1);
+							optionText = optionText.Substring(optionText.IndexOf('}')+1);
 						}
 
-						if(sid.Contains("{ignoreLayout}")) {
+						if(optionText.Contains("{ignoreLayout}")) {
 							vo.IgnoreLayout = true;
-							sid = sid.Substring(sid.IndexOf('}')+1);
+							optionText = optionText.Substring(optionText.IndexOf('}')+1);
 						}
 
-						if(sid.Contains("{anger")) {
-							string angerText = sid;
+						if(optionText.Contains("{anger")) {
+							string angerText = optionText;
 							// Assumes the tag reads "{anger:" and similar, seven characters before
 							// the number, e.g. "{anger:2}" gives 2.
 							angerText = angerText.Substring(7, angerText.IndexOf("}")-7);
 							vo.AngerSet = angerText.ParseIntCultureInvariant();
-							sid = sid.Substring(sid.IndexOf("}")+1);
+							optionText = optionText.Substring(optionText.IndexOf("}")+1);
 						}
                         
-						vo.Text = sid;
+						vo.Text = optionText;
 						vo.Link = link.Trim();
                         
 						dialogueFrameOptions.Add(vo);
@@ -184,12 +184,10 @@ public class ConversationParser : MonoBehaviour {
 			}
 		}
 
-		ConversationSet set = new ConversationSet(){
+		return new ConversationSet(){
 			PlayerDialogue = playerLookup,
 			DeerDialogue = deerLookup
 		};
-
-		return set;
 	}
 
 	string ReplaceSwears(string body) {

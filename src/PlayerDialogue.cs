@@ -109,24 +109,24 @@ public class PlayerDialogue : MonoBehaviour {
 			int direction = 1;
 			
 			bool hasReached = false;
-			int mod = line.Length/2;
+			int splitIndex = line.Length/2;
 			
 			// Line splitting walks right from the middle to a space and turns back near the end.
 			// "Hello there friend" (18 chars) starts at 9 and breaks at the space at index 11.
 			if(line.Contains(" ").Equals(true)) {
-				while(line[mod] != ' ') {
-					if(mod >= line.Length-3 && !hasReached) {
+				while(line[splitIndex] != ' ') {
+					if(splitIndex >= line.Length-3 && !hasReached) {
 						hasReached = true;
 						direction = -1;
 					}
-					mod += direction;
+					splitIndex += direction;
 				}	
 			} else {
 				// Without spaces, the break falls at half the length.
-				mod = line.Length/2;
+				splitIndex = line.Length/2;
 			}
 			
-			line = line.Insert(mod, "\n");
+			line = line.Insert(splitIndex, "\n");
 		}
 
 		IDialogue option = instance.GetComponent<IDialogue>();

@@ -80,11 +80,11 @@ public class PlayerDialogueOption : MonoBehaviour, IDialogue
         {
             // For a tag such as "{type,action}Hello", removing "{type," and cutting at the first
             // "}" leaves "action".
-            string first = dialogueVO.Text.Replace("{type,", string.Empty);
-            first = first.Remove(first.IndexOf("}"));
-            first = first.Replace("}", string.Empty);
+            string type = dialogueVO.Text.Replace("{type,", string.Empty);
+            type = type.Remove(type.IndexOf("}"));
+            type = type.Replace("}", string.Empty);
 
-            if (first == "action")
+            if (type == "action")
             {
                 _speechBubbleGraphic.color = DefaultActionColour;
                 // Overwriting the default and selected colours makes later hover and un-hover
