@@ -9,14 +9,11 @@ public class AudioVO
 	public float volume;			//volume setting
 	public float targetVolume;	//target volume for a fade
 	public float delay;			//delay time before playing
-	/// <summary>
-	/// Ranges from 0 up to the clip length.
-	/// </summary>
-	public float timeStamp;		//time stamp as to when it was played (0 to snd.length)
+	public float timeStamp;		//time stamp as to when it was played (Time.realtimeSinceStartup)
 	public float startTime = 0;		//start time offset
 	public bool mute;			//mutes the audio
 	/// <summary>
-	/// Enables a fade toward targetVolume when the sound starts.
+	/// Enables a fade from 0 up to volume when the sound starts.
 	/// </summary>
 	public bool fadeIn; //toggles fade in on audio
 }

@@ -158,17 +158,17 @@ public class SoundManager : Singleton<SoundManager>
     }
     #endregion
 
-    public void PlaySFXOnce(string clip)
+    public void PlaySFXOnce(string name)
     {
         for (int i = 0; i < _sfxSources.Length; i++)
         {
             var source = _sfxSources[i];
             // Matches by clip name, so a clip already playing under that name is not started
             // again.
-            if (source.isPlaying && source.clip.name == clip) return;
+            if (source.isPlaying && source.clip.name == name) return;
         }
 
-        PlaySFX(clip, 1, 0, false, false);
+        PlaySFX(name, 1, 0, false, false);
     }
 
     public void PlaySFXOnce(string name, float volume = 1, float delay = 0, bool loop = false, bool fadein = false)

@@ -126,17 +126,17 @@ public class SoundProxy : Singleton<SoundProxy>
             // not used on this path.
             _queuedSource.time = 0;
             _queuedSource.Play();
-            float l = _queuedSource.clip.length;
+            float length = _queuedSource.clip.length;
 
-            AudioSource r = _queuedSource;
+            AudioSource source = _queuedSource;
             // Leaving the queue lets Update clear the clip once it finishes.
             SoundManager.Instance.RemoveFromQueue(_queuedSource);
             _queuedSource = null;
 
             if (callback != null)
-                callback(l);
+                callback(length);
 
-            return r;
+            return source;
         }
 
         // Without a queued match this plays once, with no loop.

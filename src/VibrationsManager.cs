@@ -119,12 +119,12 @@ public class VibrationsManager : MonoBehaviour
 		else if (info.Contains("vibrateTimed"))
 		{
 			string fullString = info.Substring(info.IndexOf(",") + 1);
-			string[] array = fullString.Split(',');
+			string[] numbers = fullString.Split(',');
 			// Cues with fewer than two numbers are ignored.
-			if (array != null && array.Length > 1)
+			if (numbers != null && numbers.Length > 1)
 			{
-				float value = ParseUtils.ParseFloatCultureInvariant(array[0]);
-				float duration = ParseUtils.ParseFloatCultureInvariant(array[1]);
+				float value = ParseUtils.ParseFloatCultureInvariant(numbers[0]);
+				float duration = ParseUtils.ParseFloatCultureInvariant(numbers[1]);
 				Vibrate(value, duration);
 			}
 		}
@@ -140,11 +140,11 @@ public class VibrationsManager : MonoBehaviour
 		} else if (info.Contains("vibrateInOut"))
 		{
 			string fullString = info.Substring(info.IndexOf(",") + 1);
-			string[] array = fullString.Split(',');
-			if (array != null && array.Length > 1)
+			string[] numbers = fullString.Split(',');
+			if (numbers != null && numbers.Length > 1)
 			{
-				float value = ParseUtils.ParseFloatCultureInvariant(array[0]);
-				float duration = ParseUtils.ParseFloatCultureInvariant(array[1]);
+				float value = ParseUtils.ParseFloatCultureInvariant(numbers[0]);
+				float duration = ParseUtils.ParseFloatCultureInvariant(numbers[1]);
 				FadeInOutVibrate(value, duration);
 			}
 		}
@@ -221,7 +221,7 @@ public class VibrationsManager : MonoBehaviour
 
 				if (j != null && j.supportsVibration)
 				{
-					j.SetVibration(0.0f, 0.0f);;
+					j.SetVibration(0.0f, 0.0f);
 				}
 			}
 		}
