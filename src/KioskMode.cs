@@ -11,7 +11,7 @@ public class KioskMode : MonoBehaviour
     [SerializeField] private float _timeOut = 300f;
 
     private GameEngine _gameEngine;
-    private float _lastInputTime;
+    private float _idleTime;
     private Coroutine _timeOutCoroutine;
     private InputHandler _inputs;
     private bool _resetting;
@@ -30,7 +30,7 @@ public class KioskMode : MonoBehaviour
 
         if (_inputs.AnyKey() || Input.anyKeyDown || AxisInput.Any)
         {
-            _lastInputTime = 0;
+            _idleTime = 0;
 
             if (_resetting)
             {
@@ -48,9 +48,9 @@ public class KioskMode : MonoBehaviour
         if (_resetting)
             return;
 
-        _lastInputTime += Time.deltaTime;
+        _idleTime += Time.deltaTime;
         // After _timeOut idle seconds (300 by default), a 10-second countdown starts.
-        if(_lastInputTime > _timeOut)
+        if(_idleTime > _timeOut)
         {
             _timeOutCoroutine = StartCoroutine(TimeOut());
         }

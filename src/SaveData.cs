@@ -262,12 +262,12 @@ public static class SaveData
 	{
 		if (PlayerPrefs.HasKey(STRUCTURE_SEEN))
 		{
-			int[] arr = PlayerPrefsX.GetIntArray(STRUCTURE_SEEN);
-			var seenNarrEvents = new NarrativeEvent[arr.Length];
+			int[] seenEventValues = PlayerPrefsX.GetIntArray(STRUCTURE_SEEN);
+			var seenNarrEvents = new NarrativeEvent[seenEventValues.Length];
 
-			for (int i = 0; i < arr.Length; ++i)
+			for (int i = 0; i < seenEventValues.Length; ++i)
 			{
-				seenNarrEvents[i] = (NarrativeEvent)arr[i];
+				seenNarrEvents[i] = (NarrativeEvent)seenEventValues[i];
 			}
 
 			return seenNarrEvents;

@@ -170,7 +170,7 @@ public class StartMenu : MonoBehaviour {
 
       // The popup is parented beside the menu and reset to unit scale at the origin so it sits
       // centred on the canvas.
-      GameObject popupGO = Instantiate(_popupPrefab, transform.parent) as GameObject;
+      GameObject popupGO = Instantiate(_popupPrefab, transform.parent);
       popupGO.transform.localScale = Vector3.one;
       popupGO.transform.localPosition = Vector3.zero;
       // The quit popup reuses the _newGamePopup field; only one popup is ever open because the
@@ -199,7 +199,7 @@ public class StartMenu : MonoBehaviour {
       if (_continueAvailable) {
          ToggleEnabled(false);
 
-         GameObject popupGO = Instantiate(_popupPrefab, transform.parent) as GameObject;
+         GameObject popupGO = Instantiate(_popupPrefab, transform.parent);
          popupGO.transform.localScale = Vector3.one;
          popupGO.transform.localPosition = Vector3.zero;
          _newGamePopup = popupGO.GetComponent<Popup>();

@@ -70,7 +70,7 @@ public class TextLayout : MonoBehaviour
 
     public static float GetScreenWidthRatio(CanvasScaler canvasScaler)
     {
-        float screenRatio = (float)Screen.width / (float)Screen.height;
+        float screenRatio = (float)Screen.width / Screen.height;
         Vector2 referenceRatio = canvasScaler.referenceResolution;
         float referenceScreenRatio = referenceRatio.x / referenceRatio.y;
 

@@ -10,19 +10,18 @@ public class TextTitlePage : MonoBehaviour {
    private const float LINE_FADE_TIME = 1f;
 
    private CanvasGroup _canvasGroup;
-   private TextMeshProUGUI[] _pages;
+   private TextMeshProUGUI[] _lines;
    private System.Action<bool, bool> _callback;
    private int _currentLine;
 
    private void Awake() {
       _canvasGroup = GetComponent<CanvasGroup>();
 
-      // Despite the name, these are the lines of this page. Inactive children are not found, so
-      // hidden lines are skipped.
-      _pages = GetComponentsInChildren<TextMeshProUGUI>();
+      // Inactive children are not found, so hidden lines are skipped.
+      _lines = GetComponentsInChildren<TextMeshProUGUI>();
 
-      for (int i = 0; i < _pages.Length; i++) {
-         _pages[i].color = new Color(_pages[i].color.r, _pages[i].color.g, _pages[i].color.b, 0f);
+      for (int i = 0; i < _lines.Length; i++) {
+         _lines[i].color = new Color(_lines[i].color.r, _lines[i].color.g, _lines[i].color.b, 0f);
       }
    }
 
@@ -44,9 +43,9 @@ public class TextTitlePage : MonoBehaviour {
    //
    private IEnumerator FadeInAllLines(float lineTime) {
       // _currentLine is never reset, so a second FadeIn skips straight to the callback.
-      while (_currentLine < _pages.Length) {
+      while (_currentLine < _lines.Length) {
          // Each fade takes 1s regardless of lineTime, so a shorter lineTime overlaps the fades.
-         _pages[_currentLine].DOFade(1f, 1f);
+         _lines[_currentLine].DOFade(1f, LINE_FADE_TIME);
          yield return new WaitForSeconds(lineTime);
          _currentLine++;
       }
