@@ -1,6 +1,6 @@
-// Scene 0, built in code the way Unity would load it: an object for each component the jobs use,
+// Scene 0, built in code the way Unity would load it: an object for each component the game uses,
 // the serialized values the code reads, the prefabs it instantiates (inactive templates) and the
-// animator states whose StateMachineBehaviours the jobs wait on. What is left unset is filled by
+// animator states whose StateMachineBehaviours the game waits on. What is left unset is filled by
 // the engine stand-in (CoreEngine.FillSerializedFields); art stays absent.
 using System;
 using System.Linq;
